@@ -1,0 +1,62 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+
+using SqlBuddy.App;
+
+namespace SqlBuddy.App.Commands
+{
+	/// <summary>
+	/// Exports the active result table to an HTML file.
+	/// </summary>
+	public class SaveGridAsHTML : Command
+	{
+		public SaveGridAsHTML()
+		{
+		}
+
+		public override void Run()
+		{
+			DoSave();
+		}
+		private void DoSave()
+		{
+			string fileName = GetFileNameFromUser();
+			// An empty name means the dialog was cancelled.
+			if (fileName != "")
+			{
+				// The writer is not closed if conversion throws, leaving the file open.
+				StreamWriter writer = new StreamWriter(fileName);
+
+				HtmlDataSetConverter conv = new HtmlDataSetConverter();
+
+				writer.Write(conv.Convert(Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable));
+				writer.Close();
+			}
+		}
+		public override bool IsAvailable
+		{
+			get
+			{
+				// Availability is checked on the engine, but the export reads the active session's
+				// last results.
+				return Engine.Instance.ActiveDataTable != null;
+			}
+		}
+		private string GetFileNameFromUser()
+		{
+			SaveFileDialog dlg = new SaveFileDialog();
+			dlg.InitialDirectory = @"c:\";
+			dlg.RestoreDirectory = true;
+			dlg.AddExtension = true;
+			dlg.Filter = "XML Files (*.html)|*.html| All Files (*.*)|*.*";
+			dlg.FileName = "myresults.html";
+
+			DialogResult result = dlg.ShowDialog();
+			if (result == DialogResult.Cancel)
+				return "";
+
+			return dlg.FileName;
+		}
+	}
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+using SqlBuddy.App;
+using System.Collections.Specialized;
+using WeifenLuo.WinFormsUI;
+using SqlBuddy.App.Commands;
+
+namespace SqlBuddy.GUI
+{
+	/// <summary>
+	/// Small tool window listing column names; a double-click inserts the chosen one into the
+	/// active editor.
+	/// </summary>
+	public class ColumnSelectBox : System.Windows.Forms.Form
+	{
+		private TreeView properties;
+		public ColumnSelectBox()
+		{
+			InitializeComponent();
+			properties.DoubleClick += new EventHandler(OnListDoubleClick);
+		}
+
+		/// <summary>
+		/// Replaces any earlier list; tableName and prefix are not used.
+		/// </summary>
+		public void Update(string tableName, string prefix, StringCollection columnsList)
+		{
+			properties.Nodes.Clear();
+
+			foreach (string s in columnsList)
+			{
+				properties.Nodes.Add(s);
+			}
+		}
+
+		private void OnListDoubleClick(object sender, EventArgs e)
+		{
+			Session session = Engine.Instance.ActiveSession;
+
+
+			// SelectedNode can be null when the double-click lands off a node, and
+			// compIntellisenseAdd reads its Text.
+			TreeNode node1 = properties.SelectedNode;
+
+			compIntellisenseAdd(node1,session);
+		}
+
+
+		private void InitializeComponent()
+		{
+			this.properties = new System.Windows.Forms.TreeView();
+			this.SuspendLayout();
+			// 
+			// properties
+			// 
+			this.properties.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.properties.ImageIndex = -1;
+			this.properties.Name = "properties";
+			this.properties.SelectedImageIndex = -1;
+			this.properties.Size = new System.Drawing.Size(114, 199);
+			// 
+			// ColumnSelectBox
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.ClientSize = new System.Drawing.Size(114, 199);
+			this.Controls.Add(this.properties);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
+			this.Name = "ColumnSelectBox";
+			this.ResumeLayout(false);
+
+		}
+
+		/// <summary>
+		/// Inserts at the caret and then closes the window, so only one name goes in per opening.
+		/// </summary>
+		private void compIntellisenseAdd(TreeNode columnName, Session session)
+		{
+			session.ActiveStatement.Editor.ActiveTextAreaControl.TextArea.InsertString(columnName.Text);
+			OnInsertOrDelete();
+		}
+
+		private void OnInsertOrDelete()
+		{
+			this.Close();
+		}
+
+	}
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Collections;
+
+namespace SqlBuddy.GUI.SessionUI
+{
+	/// <summary>
+	/// This will get the right type of elements based on what seems to be
+	///	required  at the caret position
+	/// </summary>
+	public class ImmediateScoper
+	{
+		/// <summary>
+		/// The order of the categories has no effect; LoadHelperItems checks each one separately.
+		/// </summary>
+		public enum SqlObjectCategories {Selectables,Columns,SetOptions,Sprocs,SysFunctions,ObjectChildren,Databases};
+
+		/// <summary>
+		/// Rebuilds inScope from the text before the caret. A word ending in a dot takes priority
+		/// over any keyword. An unknown keyword leaves the list empty.
+		/// </summary>
+		private void Eval()
+		{
+			inScope.Clear();
+			string lastWord = LastWord.Trim().ToUpper();
+			string lastWordEval = LastKeyword.ToUpper();
+
+			if (lastWord.EndsWith("."))
+			{
+				inScope.Add(SqlObjectCategories.ObjectChildren);
+				return;
+			}
+		
+			if (lastWordEval == "WHERE" || lastWordEval == "BY" || lastWordEval == "SELECT")
+			{
+				inScope.Add(SqlObjectCategories.Columns);
+				inScope.Add(SqlObjectCategories.SysFunctions);
+				inScope.Add(SqlObjectCategories.Selectables);
+				return;
+			}
+			
+			if (lastWordEval == "EXEC")
+			{
+				inScope.Add(SqlObjectCategories.Sprocs);
+				return;
+			}
+
+			if (lastWordEval == "USE")
+			{
+				inScope.Add(SqlObjectCategories.Databases);
+				return;
+			}
+			
+			if (lastWordEval == "SET")
+			{
+				inScope.Add(SqlObjectCategories.Columns);
+				inScope.Add(SqlObjectCategories.SetOptions);
+				inScope.Add(SqlObjectCategories.Selectables);
+				return;
+			}
+
+			if (lastWordEval == "FROM" || lastWordEval=="UPDATE" || lastWordEval == "INTO")
+			{
+				inScope.Add(SqlObjectCategories.Selectables);
+				return;
+			}
+
+			if (lastWordEval == "JOIN")
+			{
+				inScope.Add(SqlObjectCategories.Columns);
+				inScope.Add(SqlObjectCategories.Selectables);
+				return;
+			}
+
+			if (lastWordEval == "ON")
+			{
+				inScope.Add(SqlObjectCategories.Columns);
+				inScope.Add(SqlObjectCategories.Selectables);
+				return;
+			}
+		}
+
+		private string sql ="";
+
+		/// <summary>
+		/// Setting Sql to a string shorter than caretPosition makes Substring throw, so the caller
+		/// sets Sql before CaretPosition.
+		/// </summary>
+		private string TextInScope{get{return sql.Substring(0,caretPosition);}}
+
+		/// <summary>
+		/// Takes the identifier before the caret together with any trailing spaces; "dbo.Orders."
+		/// yields "dbo.Orders.".
+		/// </summary>
+		public string LastWord{get{return Regex.Match(TextInScope,@"[a-zA-Z0-9\._]{0,} {0,}$").Value;}}
+
+		public string LastKeyword
+		{
+			get
+			{
+				// Only a leading word boundary is required, so "settings" also counts as SET. The
+				// last match wins.
+				MatchCollection matches = Regex.Matches(TextInScope,@"\buse|\bfrom|\bselect|\bwhere|\bon|\bby|\bjoin|\binto|\bset|\bupdate|\bexec",RegexOptions.IgnoreCase);
+				if (matches.Count > 0)
+					return matches[matches.Count-1].Value;
+				else
+					return "";
+			}
+		}
+
+		public string Sql
+		{
+			get{return sql;}
+			// Every setter calls Eval again, so the scope is always current.
+			set
+			{
+				sql = value;
+				Eval();
+			}
+		}
+
+		int caretPosition = 0;
+
+		public int CaretPosition
+		{
+			get{return caretPosition;}
+			set
+			{
+				caretPosition = value;
+				Eval();
+			}
+		}
+		public ArrayList CategoriesInScope{get{return inScope;}}
+
+		ArrayList inScope = new ArrayList();
+	}
+}

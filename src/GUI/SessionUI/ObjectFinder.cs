@@ -1,0 +1,42 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Collections;
+
+namespace SqlBuddy.GUI.SessionUI
+{
+	public class ObjectFinder
+	{
+		/// <summary>
+		/// The names are joined with "|" unescaped, so regex characters in a name change the
+		/// pattern. Matching is case-sensitive, and only the first occurrence of each name is kept.
+		/// </summary>
+		public static string[] Find(string sql,string[] objectNames)
+		{
+			string patternMe="";
+
+			for (int i=0;i<objectNames.Length;i++)
+			{
+				patternMe+= objectNames[i];
+				if (i!=objectNames.Length-1)
+				{
+					patternMe+="|";
+				}
+			}
+
+			// An empty names array gives an empty pattern, which matches at every position and
+			// returns a single empty string.
+			MatchCollection matches = Regex.Matches(sql,patternMe);
+			ArrayList al = new ArrayList();
+			
+			foreach (Match m in matches)
+			{
+				if (!al.Contains(m.Value))
+				{
+					al.Add(m.Value);
+				}
+			}
+
+			return (string[])al.ToArray(typeof(string));
+		}
+	}
+}
