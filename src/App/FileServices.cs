@@ -25,10 +25,7 @@ namespace SqlBuddy.App
 		{
 			if (_iconCache[key] == null)
 			{
-				string fileName = AppDomain.CurrentDomain.BaseDirectory
-				                  + @"icons\"
-				                  + key
-				                  + ".ico";
+				string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons", key + ".ico");
 
 				Image icon = null;
 
@@ -39,8 +36,7 @@ namespace SqlBuddy.App
 				else
 				{
 					// A missing file falls back to brokenicon, cached under the requested key.
-					icon = Image.FromFile(AppDomain.CurrentDomain.BaseDirectory
-					                      + @"icons\brokenicon.ico");
+					icon = Image.FromFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons", "brokenicon.ico"));
 				}
 
 				// The count before adding equals the new image's position; e.g. the third key gets

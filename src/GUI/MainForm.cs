@@ -246,6 +246,7 @@ namespace SqlBuddy.GUI
 			_menuBar.Items.Add( new CommandBarItem(Images.StopExecution, "Stop Execution", new System.EventHandler(this.HandleToolbarEvent)) );
 
 			_menuBar.Items.Add( new CommandBarItem(Images.Search, "Inspect Selected", new System.EventHandler(this.HandleToolbarEvent)) );
+			_rebar.Controls.Add( panelDbCombo );	// the database combo sits in the tool bar's row, right of its buttons
 			_rebar.Bands.Add( _menuBar	);
 			this.Controls.Add( _rebar );
 		}
@@ -343,7 +344,7 @@ namespace SqlBuddy.GUI
 						MessageBox.Show("Error. Creating a new session this way requires an active session to be open already.");
 					break;
 				case	"Inspect Selected":
-					new ShowDatabaseObjectInspector().Run();
+					new InspectObject().Run();
 					break;
 				case	"Load Statement From File":
 					new LoadStatementFromFile().Run();

@@ -44,7 +44,7 @@ namespace SqlBuddy.App.Commands
 					
 					if (result == DialogResult.Yes)
 					{
-						new SaveStatmentToFile();
+						new SaveStatmentToFile().Run();
 					}
 				}
 

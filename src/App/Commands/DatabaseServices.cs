@@ -828,22 +828,21 @@ namespace SqlBuddy.App.Commands
                                         break;
                                 }
                             }
-                            // Each parameter line ends in "," plus Environment.NewLine, which is
-                            // three characters with CRLF. Removing 3 drops the trailing comma and
-                            // newline of the last entry. With no columns this would go out of
-                            // range and throw.
-                            strSpScript.Append(strSpInititator.Remove(strSpInititator.Length - 3, 3));
+                            // Each parameter line ends in "," plus Environment.NewLine; removing
+                            // both drops the trailing comma and newline of the last entry. With no
+                            // columns this would go out of range and throw.
+                            strSpScript.Append(strSpInititator.Remove(strSpInititator.Length - 1 - System.Environment.NewLine.Length, 1 + System.Environment.NewLine.Length));
                             strSpScript.Append(System.Environment.NewLine);
                             strSpScript.Append("AS");
                             strSpScript.Append(System.Environment.NewLine);
                             // Same trim, this time on the last column entry; for INSERT the column
                             // list ends here, before the closing parenthesis.
-                            strSpScript.Append(strPart1.Remove(strPart1.Length - 3, 3));
+                            strSpScript.Append(strPart1.Remove(strPart1.Length - 1 - System.Environment.NewLine.Length, 1 + System.Environment.NewLine.Length));
                             if (scriptTypeToGen == DatabaseServices.ScriptType.INSERT)
                             {
                                 strSpScript.Append(")");
                                 strSpScript.Append(System.Environment.NewLine);
-                                strSpScript.Append(strPart2.Remove(strPart2.Length - 3, 3));
+                                strSpScript.Append(strPart2.Remove(strPart2.Length - 1 - System.Environment.NewLine.Length, 1 + System.Environment.NewLine.Length));
                                 strSpScript.Append(")");
                             }
                             strSpScript.Append(System.Environment.NewLine);

@@ -98,6 +98,7 @@ namespace SqlBuddy.App.Commands
             if (subber.FoundParameters.Length > 0)
             {
                 var values = SqlBuddy.GUI.UserParametersForm.Show(subber.FoundParameters);
+                if (values == null) return; // cancelled: nothing runs
                 // Values are matched to the found parameters by position.
                 for (int i = 0; i < values.Length; i++)
                 {
@@ -107,16 +108,17 @@ namespace SqlBuddy.App.Commands
             }
             if (_session.State != Session.SessionState.Running)
             {
+                // The run reads the text on its own thread, so the original goes back when it completes.
+                Statement run = _session.ActiveStatement;
+                run.CompletedExecution += delegate { run.Sql = subber.OriginalSql; };
                 _session.ExecuteCurrent();
             }
             else
             {
                 MessageBox.Show(
                     "Cant't execute the SQL for the session becuase it's already executing. Use Stop first, or open a new session");
+                _session.ActiveStatement.Sql = subber.OriginalSql;
             }
-            // This restore runs even when execution was refused because the session was already
-            // running.
-            _session.ActiveStatement.Sql = subber.OriginalSql;
         }
     }
 

@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 using System.Windows.Forms;
 using SqlBuddy.GUI;
 using SqlBuddy.GUI.EditingUI;
-using SqlBuddy.GUI.NotificationsUI;
 
 namespace SqlBuddy.App.Commands
 {

@@ -1,7 +1,6 @@
 using SqlBuddy.GUI;
 using SqlBuddy.GUI.SessionUI;
 using SqlBuddy.GUI.EditingUI;
-using SqlBuddy.GUI.NotificationsUI;
 
 namespace SqlBuddy.App.Commands
 {

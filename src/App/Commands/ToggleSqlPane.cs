@@ -2,7 +2,6 @@ using System;
 using SqlBuddy.GUI;
 using SqlBuddy.GUI.SessionUI;
 using SqlBuddy.GUI.EditingUI;
-using SqlBuddy.GUI.NotificationsUI;
 
 namespace SqlBuddy.App.Commands
 {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using SqlBuddy.App;
 using SqlBuddy.App.WinAPI;
 using SqlBuddy.App.DatabaseShema;
-using SqlBuddy.App.Commands.DatabaseServices;
+using static SqlBuddy.App.Commands.DatabaseServices;
 using SqlBuddy.GUI.Menus;
 
 namespace SqlBuddy.GUI.NavigationPanel
@@ -50,6 +50,7 @@ namespace SqlBuddy.GUI.NavigationPanel
 		{
 			if( disposing )
 			{
+				Engine.Instance.OnSessionSwitched -= new NotificationHandler(RefreshDataIfNecessary);	// a closed Navigation Panel's explorer stops following sessions
 				if(components != null)
 				{
 					components.Dispose();

@@ -87,7 +87,6 @@ namespace SqlBuddy.GUI.NavigationPanel
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(136, 408);
-			this.Controls.Add(this.treeView1);
 			this.Controls.Add(this.outlookBar1);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.SizableToolWindow;
 			this.Name = "NavPanelForm";

@@ -4,7 +4,6 @@ namespace SqlBuddy.GUI.Options
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using SqlBuddy.DataStore;
 
 	/// <summary>
 	/// Options page for window maximising. Each check box carries a setting name in its Tag.

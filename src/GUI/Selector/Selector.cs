@@ -5,7 +5,6 @@ namespace SqlBuddy.GUI.Selector
 	using System.Collections;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using SqlBuddy.DataStore;
 
 	public delegate void NotificationHandler();
 	public delegate void KeyPressHandler( char keyPressed );
