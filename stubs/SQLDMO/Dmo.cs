@@ -56,28 +56,13 @@ namespace SQLDMO
 			return "[" + name.Replace("]", "]]") + "]";
 		}
 
-		/// <summary>Maps a drive path (c:\dir\f) below SQLBUDDY_DRIVES; other paths are kept.</summary>
-		public static string MapPath(string path)
-		{
-			if (path.Length < 2 || path[1] != ':' || !char.IsLetter(path[0]))
-			{
-				return path;
-			}
-			string root = Environment.GetEnvironmentVariable("SQLBUDDY_DRIVES");
-			if (string.IsNullOrEmpty(root))
-			{
-				root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".sqlbuddy-drives");
-			}
-			return Path.Combine(root, char.ToLowerInvariant(path[0]).ToString(), path.Substring(2).TrimStart('\\', '/').Replace('\\', Path.DirectorySeparatorChar));
-		}
-
 		/// <summary>Writes a script to the file argument of Script when one is given, and returns it.</summary>
 		public static string WriteScript(object file, string script)
 		{
 			string path = file as string;
 			if (!string.IsNullOrEmpty(path))
 			{
-				path = MapPath(path);
+				path = DrivePaths.MapPath(path);
 				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
 				File.WriteAllText(path, script);
 			}

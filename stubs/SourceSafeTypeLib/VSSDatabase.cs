@@ -23,7 +23,7 @@ namespace SourceSafeTypeLib
 		/// <summary>Opens the database of the ini file's folder for a user listed in its users.txt.</summary>
 		public void Open(string SrcSafeIni, string Username, string Password)
 		{
-			string ini = MapPath(SrcSafeIni ?? "");
+			string ini = DrivePaths.MapPath(SrcSafeIni ?? "");
 			if (!File.Exists(ini))
 			{
 				throw new FileNotFoundException("File \"" + SrcSafeIni + "\" not found", ini);
@@ -53,21 +53,6 @@ namespace SourceSafeTypeLib
 				throw new FileNotFoundException("File or project not found: " + Spec, file);
 			}
 			return new VSSItem(Spec, file, _user);
-		}
-
-		/// <summary>Maps a drive path (c:\dir\f) below SQLBUDDY_DRIVES; other paths are kept.</summary>
-		internal static string MapPath(string path)
-		{
-			if (path.Length < 2 || path[1] != ':' || !char.IsLetter(path[0]))
-			{
-				return path;
-			}
-			string root = Environment.GetEnvironmentVariable("SQLBUDDY_DRIVES");
-			if (string.IsNullOrEmpty(root))
-			{
-				root = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".sqlbuddy-drives");
-			}
-			return Path.Combine(root, char.ToLowerInvariant(path[0]).ToString(), path.Substring(2).TrimStart('\\', '/').Replace('\\', Path.DirectorySeparatorChar));
 		}
 	}
 }

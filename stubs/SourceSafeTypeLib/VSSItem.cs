@@ -61,7 +61,7 @@ namespace SourceSafeTypeLib
 		/// <summary>The local file: Local itself, or the item's name inside it when Local is a folder.</summary>
 		private string LocalFile(string local)
 		{
-			string path = VSSDatabaseClass.MapPath(local ?? "");
+			string path = DrivePaths.MapPath(local ?? "");
 			if (path == "" || path.EndsWith("/") || path.EndsWith("\\") || Directory.Exists(path))
 			{
 				return Path.Combine(path, Path.GetFileName(_file));
