@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SqlBuddy.App;
+using SqlBuddy.App.Commands;
 using SqlBuddy.GUI;
 
 namespace SqlBuddy
@@ -22,7 +23,19 @@ namespace SqlBuddy
 			{
 				form.ShowDatabseExplorer();
 			}
+			form.Shown += new EventHandler(LogInToStartupProfile);
 			Application.Run(form);
+		}
+
+		/// <summary>
+		/// Once the main window shows, a starting connection named in the "default" profile list logs in.
+		/// </summary>
+		private static void LogInToStartupProfile(object sender, EventArgs e)
+		{
+			if (AppStorage.LoadConnectionProfileList("default").StartingConnectionName != "")
+			{
+				new AutoLogin().Run();
+			}
 		}
 	}
 }

@@ -7,7 +7,7 @@ namespace SqlBuddy.App
 {
 	/// <summary>
 	/// Names of a session's databases and of the current database's objects, read from the
-	/// connection's cached schema; Refresh drops that cache so the next read asks the server again.
+	/// connection's schema. The database names are kept until Refresh, so the next read asks the server again.
 	/// </summary>
 	public class DataDictionary
 	{
@@ -22,6 +22,7 @@ namespace SqlBuddy.App
 			"TEXTSIZE", "TRANSACTION ISOLATION LEVEL", "XACT_ABORT" };
 
 		private Database _database;
+		private IList _databases;
 
 		public DataDictionary(Database database)
 		{
@@ -38,7 +39,14 @@ namespace SqlBuddy.App
 
 		public IList Databases
 		{
-			get { return Names(_database.Schema.Catalogues); }
+			get
+			{
+				if (_databases == null)
+				{
+					_databases = Names(_database.Schema.Catalogues);
+				}
+				return _databases;
+			}
 		}
 
 		public ArrayList Tables
@@ -75,7 +83,7 @@ namespace SqlBuddy.App
 
 		public void Refresh()
 		{
-			_database.DropSchema();
+			_databases = null;
 		}
 
 		private static ArrayList Names(IEnumerable items)

@@ -15,7 +15,6 @@ namespace SqlBuddy.App
 
 		private string _connectionString = "";
 		private SqlConnection _connection;
-		private Schema _schema;
 
 		/// <summary>
 		/// Opens the connection; a failure throws, with the server's reason as the message.
@@ -102,23 +101,12 @@ namespace SqlBuddy.App
 		}
 
 		/// <summary>
-		/// Built once through its own connections, and kept until DropSchema.
+		/// Built anew on each read, through its own connections, so it shows what the server has now;
+		/// its parts are read from the server when first asked for.
 		/// </summary>
 		public Schema Schema
 		{
-			get
-			{
-				if (_schema == null)
-				{
-					_schema = new SqlServerSchemaBuilder(_connectionString).GetSchema();
-				}
-				return _schema;
-			}
-		}
-
-		internal void DropSchema()
-		{
-			_schema = null;
+			get { return new SqlServerSchemaBuilder(_connectionString).GetSchema(); }
 		}
 
 		/// <summary>

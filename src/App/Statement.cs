@@ -57,17 +57,18 @@ namespace SqlBuddy.App
 					results.Messages.Add(err.Message);
 				}
 			};
+			StatementCompletedEventHandler onCompleted = delegate(object o, StatementCompletedEventArgs e)
+			{
+				results.Messages.Add("(" + e.RecordCount + " row(s) affected)");
+			};
 			SqlConnection connection = _database.Connection;
 			connection.InfoMessage += onMessage;
+			SqlCommand cmd = new SqlCommand(_sql, connection);
+			cmd.CommandTimeout = 0;
+			cmd.StatementCompleted += onCompleted;
 			Task fill = null;
 			try
 			{
-				SqlCommand cmd = new SqlCommand(_sql, connection);
-				cmd.CommandTimeout = 0;
-				cmd.StatementCompleted += delegate(object o, StatementCompletedEventArgs e)
-				{
-					results.Messages.Add("(" + e.RecordCount + " row(s) affected)");
-				};
 				DataSet filled = new DataSet();
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
 				// Filled on a pool thread while this one waits, because Mono can't abort (Stop
@@ -97,7 +98,9 @@ namespace SqlBuddy.App
 			}
 			finally
 			{
+				// Nothing from a stopped run reaches its results after the stop.
 				connection.InfoMessage -= onMessage;
+				cmd.StatementCompleted -= onCompleted;
 				try
 				{
 					// A stopped run leaves its connection to the fill, which closes it when the server is done.

@@ -78,7 +78,9 @@ namespace SqlBuddy.GUI
 			{
 				if (c is TabPage && c.Parent is TabControl)
 				{
+					// Selected where it is: a tab brought to the front would move to the first place.
 					((TabControl)c.Parent).SelectedTab = (TabPage)c;
+					continue;
 				}
 				if (c is Form)
 				{

@@ -231,6 +231,14 @@ namespace Crownwood.Magic.Menus
 			}
 		}
 
+		/// <summary>
+		/// A menu bar takes its mnemonics with Alt only, so letters typed outside a text box open no menu.
+		/// </summary>
+		protected override bool ProcessMnemonic(char charCode)
+		{
+			return (ModifierKeys & Keys.Alt) != 0 && base.ProcessMnemonic(charCode);
+		}
+
 		private void OnCommandsChanged(object sender, EventArgs e)
 		{
 			SuspendLayout();

@@ -1,5 +1,5 @@
-// Stand-in for Microsoft SQL Server: a TDS 7.4 server on 127.0.0.1 (port 1433 by default) that hands the SQL it receives,
-// unchanged, to MariaDB (127.0.0.1:3306 by default) and sends MariaDB's results and errors back as SQL Server's tokens.
+// Stand-in for Microsoft SQL Server: a TDS 7.4 server on 127.0.0.1 (port 1433 by default) that hands the SQL it receives
+// to MariaDB (127.0.0.1:3306 by default, in sql_mode 'MSSQL') and sends MariaDB's results and errors back as SQL Server's tokens.
 // Options: --port N, --mysql-host H, --mysql-port N. The login is a MariaDB login; no TLS (PRELOGIN answers "not supported").
 // SQL batches: leading "USE name" lines switch the database; the rest goes to MariaDB as it is, split only at SET FMTONLY /
 // SET NO_BROWSETABLE, session options the stand-in keeps for SqlCommandBuilder's key-info query: FMTONLY ON sends column

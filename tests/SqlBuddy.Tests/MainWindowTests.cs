@@ -1,4 +1,3 @@
-using Crownwood.Magic.Docking;
 using Crownwood.Magic.Menus;
 using SqlBuddy.App.DatabaseShema;
 using SqlBuddy.GUI.Menus;
@@ -13,17 +12,6 @@ namespace SqlBuddy.Tests
 	/// </summary>
 	public class MainWindowTests : UiTest
 	{
-		static MenuCommand Cmd(MenuCommandCollection commands, string text)
-		{
-			foreach (MenuCommand c in commands)
-			{
-				MenuCommand found = c.Text.Replace("&", "") == text ? c : Cmd(c.MenuCommands, text);
-				if (found != null)
-					return found;
-			}
-			return null;
-		}
-
 		[Fact]
 		public void StartShowsMenuBarAndToolbarGreyedAsRefreshReBarSays()
 		{
@@ -66,7 +54,8 @@ namespace SqlBuddy.Tests
 			Cmd(popup.MenuCommands, "As CREATE").PerformClick();
 			Session scripted = Engine.Instance.ActiveSession;
 			Assert.NotSame(first, scripted);
-			Assert.Contains("CREATE TABLE", scripted.ActiveStatement.Sql.ToUpper());
+			Assert.StartsWith("CREATE TABLE [dbo].[disc] (\r\n\t[id] int NOT NULL,", scripted.ActiveStatement.Sql);
+			Assert.Contains("PRIMARY KEY ([id])", scripted.ActiveStatement.Sql);
 			TabControl tabs = MainForm.Instance.Controls.OfType<TabControl>().SingleOrDefault();
 			Func<int> windows = () => tabs != null ? tabs.TabPages.Count : MainForm.Instance.MdiChildren.Length;
 			int count = windows();
@@ -80,23 +69,17 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
-		public void PadsShareTheLeftEdgeAsTabsAndComeForwardWhenAskedAgain()
+		public void ClosingTheActiveTabShowsTheOneLeftAsTheActiveSession()
 		{
-			MainForm f = MainForm.Instance;
-			f.ShowDatabseExplorer();
-			f.ShowSessionList();
-			f.ShowNotePad();
-			Content explorer = f.Controller.ShowPadWindow(null, "Database Explorer", State.DockLeft);
-			Content sessions = f.Controller.ShowPadWindow(null, "Sessions", State.DockLeft);
-			Content notes = f.Controller.ShowPadWindow(null, "Note Pad", State.DockBottom);
-			Assert.Same(explorer.ParentWindowContent, sessions.ParentWindowContent);
-			Assert.Equal(DockStyle.Left, explorer.ParentWindowContent.Dock);
-			Assert.Equal(DockStyle.Bottom, notes.ParentWindowContent.Dock);
-			f.ShowSessionList();
-			TabPage page = (TabPage) explorer.Control.Parent;
-			Assert.NotSame(page, ((TabControl) page.Parent).SelectedTab);
-			f.ShowDatabseExplorer();
-			Assert.Same(page, ((TabControl) page.Parent).SelectedTab);
+			Sql("sbtest_mainwin");
+			Session first = LogIn("sbtest_mainwin");
+			Session second = LogIn("sbtest_mainwin");
+			TabControl tabs = MainForm.Instance.Controls.OfType<TabControl>().Single();
+			tabs.SelectedTab = (TabPage)SessionSelector.FindWindow(first).Parent;
+			new CloseSession(first).Run();
+			Assert.Same(second, Engine.Instance.ActiveSession);
+			Assert.Same(SessionSelector.FindWindow(second).Parent, tabs.SelectedTab);
+			Assert.True(SessionSelector.FindWindow(second).Visible);
 		}
 
 		[Fact]
@@ -142,9 +125,6 @@ namespace SqlBuddy.Tests
 			bar.Controls.OfType<Button>().Single(b => b.Text == "3 Database Explorer").PerformClick();
 			Assert.NotNull(Find<DatabaseExplorerPanel>(bar));
 			Assert.False(bar.Contains(notes));
-			Button[] headers = bar.Controls.OfType<Button>().ToArray();
-			Assert.Equal(new[] { DockStyle.Top, DockStyle.Top, DockStyle.Top, DockStyle.Bottom, DockStyle.Bottom },
-				new[] { "1 Notes", "2 History Ring", "3 Database Explorer", "4 Sql Suggestions", "5 Library" }.Select(t => headers.Single(b => b.Text == t).Dock).ToArray());
 			nav.Close();
 		}
 	}

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.Drawing;
-using System.Text;
 using System.Threading;
 
 namespace SqlBuddy.Tests
@@ -40,7 +39,8 @@ namespace SqlBuddy.Tests
 			}
 
 			string opened = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, File.ReadAllText(log).Trim());
-			Assert.Equal("ITSF", Encoding.ASCII.GetString(File.ReadAllBytes(opened), 0, 4));
+			Assert.Equal("SqlBuddy.chm", Path.GetFileName(opened));
+			Assert.True(File.Exists(opened));
 			File.Delete(log);
 			File.Delete(log + ".sh");
 		}

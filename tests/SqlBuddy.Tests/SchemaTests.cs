@@ -1,6 +1,8 @@
 using System.Reflection;
 using System.Threading;
+using Crownwood.Magic.Menus;
 using SqlBuddy.App.DatabaseShema;
+using SqlBuddy.GUI.Menus;
 using SqlBuddy.GUI.NavigationPanel;
 
 namespace SqlBuddy.Tests
@@ -24,7 +26,7 @@ namespace SqlBuddy.Tests
 				"CREATE TABLE parent (id INT NOT NULL AUTO_INCREMENT PRIMARY KEY, name VARCHAR(50) NOT NULL, total INT AS (id * 2))",
 				"CREATE TABLE child (id INT NOT NULL PRIMARY KEY, parent_id INT NULL, note NVARCHAR(20), FOREIGN KEY (parent_id) REFERENCES parent (id))",
 				"CREATE VIEW parent_names AS SELECT name FROM parent",
-				"CREATE PROCEDURE count_children(IN pid INT, OUT n INT) SELECT COUNT(*) INTO n FROM child WHERE parent_id = pid",
+				"CREATE PROCEDURE count_children(IN pid INT, OUT n INT) SELECT COUNT(*) INTO n FROM child WHERE parent_id = pid AND 'CREATE' <> ''",
 				"CREATE FUNCTION twice(x INT) RETURNS INT RETURN x * 2");
 		}
 
@@ -34,6 +36,8 @@ namespace SqlBuddy.Tests
 			MainForm.Instance.ShowDatabseExplorer();
 			explorer = (DatabaseExplorerPanel)Field<Crownwood.Magic.Docking.Content>(MainForm.Instance, "_dbExplorerContent").Control;
 			tree = Field<TreeView>(explorer, "treeView1");
+			// The explorer may have been filled before this class made its database: the user's Refresh shows it.
+			MainForm.Instance.RefreshContent();
 		}
 
 		/// <summary>
@@ -100,10 +104,15 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
-		public void SchemaReportListsColumns()
+		public void SchemaReportOfADatabasesPopupListsItsColumnsWhateverTheSessionsDatabase()
 		{
 			Directory.SetCurrentDirectory(Path.GetTempPath());
-			new GenerateSchemaReport(Db).Run();
+			session.DatabaseName = "mysql";
+			string failure = null;
+			WhenMessage(f => { failure = f.Text; f.Close(); });
+			Cmd(MenuBuilder.GetDbExplorerDbPopup(Db).MenuCommands, "Schema Report").PerformClick();
+			Assert.Null(failure);
+			Assert.Equal("mysql", session.DatabaseName);
 			string report = File.ReadAllText("schemareporttmp.html");
 			Assert.Contains("<td><b>id</b></td><td>int</td><td>4</td><td>", report);
 			Assert.Contains("<td>note</td><td>varchar</td><td>20</td><td>True</td>", report);
@@ -118,22 +127,27 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
-		public void ScriptPutsCreateIntoNewSession()
+		public void ProcedureScriptsComeFromItsTextAndAlterReplacesOnlyTheFirstCreate()
 		{
-			new DatabaseServices.ScriptTable(Table("child"), DbScriptType.Create).Run();
-			string sql = Engine.Instance.ActiveStatement.Sql;
-			Assert.StartsWith("CREATE TABLE [dbo].[child] (\r\n\t[id] int NOT NULL,", sql);
-			Assert.Contains("FOREIGN KEY ([parent_id]) REFERENCES [parent] ([id])", sql);
-			Assert.Contains("PRIMARY KEY ([id])", sql);
+			PopupMenu popup = MenuBuilder.GetDbExlorerSpPopup((StoredProcedure)Expand(Db + @"\Procedures\count_children").Tag);
+			Cmd(popup.MenuCommands, "As ALTER").PerformClick();
+			string alter = Engine.Instance.ActiveStatement.Sql;
+			Assert.Matches(@"^ALTER\b.*count_children", alter);
+			Assert.Contains("'CREATE'", alter);
+			Cmd(popup.MenuCommands, "As DROP").PerformClick();
+			Assert.Equal("DROP PROCEDURE [dbo].[count_children]\r\nGO\r\n", Engine.Instance.ActiveStatement.Sql);
 		}
 
 		[Fact]
-		public void ProcedureScriptComesFromItsTextAndAlterReplacesOnlyTheFirstCreate()
+		public void OneRefreshShowsADatabaseCreatedAMomentBefore()
 		{
-			StoredProcedure proc = session.Database.Schema.FindCatalogue(Db).StoredProcedures[0];
-			string alter = new SqlServerSchemaScripter().ScriptObject(proc, DbScriptType.Alter);
-			Assert.Matches(@"^ALTER\b.*count_children", alter);
-			Assert.Equal("DROP PROCEDURE [dbo].[count_children]\r\nGO\r\n", new SqlServerSchemaScripter().ScriptObject(proc, DbScriptType.Drop));
+			Sql(null, "DROP DATABASE IF EXISTS sbtest_schema_new");
+			MainForm.Instance.RefreshContent();
+			Assert.Null(Child(tree.Nodes[0], "sbtest_schema_new"));
+			Sql("sbtest_schema_new");
+			MainForm.Instance.RefreshContent();
+			Assert.NotNull(Child(tree.Nodes[0], "sbtest_schema_new"));
+			Sql(null, "DROP DATABASE sbtest_schema_new");
 		}
 
 	}

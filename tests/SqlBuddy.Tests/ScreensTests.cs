@@ -170,6 +170,12 @@ namespace SqlBuddy.Tests
 			list.SelectedItem = first;
 			Assert.Equal(first, Engine.Instance.ActiveSession);
 			Assert.True(SessionSelector.FindWindow(first).Visible);
+			// Choosing selects the tab where it is.
+			TabPage page = (TabPage)SessionSelector.FindWindow(second).Parent;
+			int place = ((TabControl)page.Parent).TabPages.IndexOf(page);
+			list.SelectedItem = second;
+			Assert.Same(page, ((TabControl)page.Parent).SelectedTab);
+			Assert.Equal(place, ((TabControl)page.Parent).TabPages.IndexOf(page));
 			Engine.Instance.CloseSession(second);
 			Assert.DoesNotContain(second, list.Items.Cast<object>());
 		}

@@ -1,6 +1,7 @@
 using System.Data;
 using System.Reflection;
 using System.Threading;
+using Crownwood.Magic.Menus;
 using SqlBuddy.GUI.EditingUI;
 using SqlBuddy.GUI.SessionUI;
 using SqlBuddy.GUI.Util;
@@ -65,6 +66,8 @@ namespace SqlBuddy.Tests
 			new StatementHistoryBack().Run();
 			Assert.Equal("select 1 as a", _ed.Text);
 			Assert.Same(_ed, _s.ActiveStatement.Editor);
+			new StatementHistoryNext().Run();
+			Assert.Equal("select 2 as b", _ed.Text);
 		}
 
 		[Fact]
@@ -77,6 +80,37 @@ namespace SqlBuddy.Tests
 			Assert.Same(_s.ActiveStatement.LastResults.Data.Tables[1], Engine.Instance.ActiveDataTable);
 			_s.ActiveStatement.LastResults.ActiveDataTable = _s.ActiveStatement.LastResults.Data.Tables[0];
 			Assert.Equal(0, Results.SelectedIndex);
+		}
+
+		[Fact]
+		public void CopyAsCommandsPutTheActiveTableOnTheClipboard()
+		{
+			Execute("select 'a<b' as name, null as n");
+			MenuCommandCollection menu = MainForm.Instance.Controls.OfType<MenuControl>().Single().MenuCommands;
+			Cmd(menu, "Copy as Fixed Width Text").PerformClick();
+			Assert.Equal("name n" + Environment.NewLine + "---- ----" + Environment.NewLine + "a<b  NULL" + Environment.NewLine, Clipboard.GetText());
+			Cmd(menu, "Copy as HTML").PerformClick();
+			Assert.Contains("<tr><td>a&lt;b</td><td>NULL</td></tr>", Clipboard.GetText());
+		}
+
+		[Fact]
+		public void SaveAsWritesASecondFileThatTheTabIsThenNamedAfter()
+		{
+			string first = Path.Combine(Path.GetTempPath(), "sbtest_first.sql"), second = Path.Combine(Path.GetTempPath(), "sbtest_second.sql");
+			File.Delete(second);
+			Type("select 1");
+			_s.ActiveStatement.Save(first);
+			// Mono's save dialog: type the path into the file name box and press Save.
+			WhenForm("DialogForm", save =>
+			{
+				Find<ComboBox>(save, c => c.Text == "mydoc.sql").Text = second;
+				Click(save, "Save");
+			});
+			Cmd(MainForm.Instance.Controls.OfType<MenuControl>().Single().MenuCommands, "Save Statement As...").PerformClick();
+			Assert.Equal("select 1", File.ReadAllText(second));
+			Assert.Equal(second, _s.ActiveStatement.SourceFile);
+			Assert.Equal(_w.Text, ((TabPage)_w.Parent).Text);
+			Assert.Contains("sbtest_second", _w.Text);
 		}
 
 		[Fact]

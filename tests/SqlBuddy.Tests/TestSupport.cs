@@ -166,6 +166,20 @@ namespace SqlBuddy.Tests
 			Assert.True(done());
 		}
 
+		/// <summary>
+		/// The menu command titled text (without its &amp;) in commands or their sub-menus.
+		/// </summary>
+		public static Crownwood.Magic.Menus.MenuCommand Cmd(Crownwood.Magic.Menus.MenuCommandCollection commands, string text)
+		{
+			foreach (Crownwood.Magic.Menus.MenuCommand c in commands)
+			{
+				Crownwood.Magic.Menus.MenuCommand found = c.Text.Replace("&", "") == text ? c : Cmd(c.MenuCommands, text);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		public static void Click(Control root, string text)
 		{
 			Find<Button>(root, b => b.Text.Replace("&", "") == text).PerformClick();

@@ -86,6 +86,9 @@ namespace SqlBuddy.App.Commands
 
     public class CustomParamExecuteSqlStrategy : ExecuteSqlStrategy
     {
+        private Statement _run;
+        private UserParamSubstitutor _subber;
+
         public CustomParamExecuteSqlStrategy(Session session) : base(session)
         {
         }
@@ -109,8 +112,9 @@ namespace SqlBuddy.App.Commands
             if (_session.State != Session.SessionState.Running)
             {
                 // The run reads the text on its own thread, so the original goes back when it completes.
-                Statement run = _session.ActiveStatement;
-                run.CompletedExecution += delegate { run.Sql = subber.OriginalSql; };
+                _run = _session.ActiveStatement;
+                _subber = subber;
+                _run.CompletedExecution += new NotificationHandler(RestoreOriginalSql);
                 _session.ExecuteCurrent();
             }
             else
@@ -119,6 +123,11 @@ namespace SqlBuddy.App.Commands
                     "Cant't execute the SQL for the session becuase it's already executing. Use Stop first, or open a new session");
                 _session.ActiveStatement.Sql = subber.OriginalSql;
             }
+        }
+
+        private void RestoreOriginalSql()
+        {
+            _run.Sql = _subber.OriginalSql;
         }
     }
 

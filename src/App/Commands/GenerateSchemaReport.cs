@@ -29,9 +29,9 @@ namespace SqlBuddy.App.Commands
 
 		public override void Run()
 		{
-			// The catalogue always comes from the active session. The database name given to the
-			// constructor only labels the heading.
-			Catalogue cat = Engine.Instance.ActiveSession.Database.CurrentCatalog;
+			// The catalogue named by _dbName is read from the active session's schema, whatever
+			// database the session is in.
+			Catalogue cat = Engine.Instance.ActiveSession.Database.Schema.FindCatalogue(_dbName);
 			string report = "";
 			MainForm.Instance.Cursor = Cursors.WaitCursor;
 

@@ -6,89 +6,48 @@ using SqlBuddy.App;
 using SqlBuddy.App.Commands;
 using SqlBuddy.App.DatabaseShema;
 using SqlBuddy.GUI.NavigationPanel;
-using static SqlBuddy.App.Commands.DatabaseServices;
 
 namespace SqlBuddy.GUI.Menus
 {
 	/// <summary>
-	/// Builds the main menu and the Database Explorer's popups. Each item runs a Command made afresh
-	/// on the click, and is greyed when such a command is not available.
+	/// Builds the main menu and the Database Explorer's popups. Every item dispatches to
+	/// HandleMenuEvent, which makes the item's Command when it is clicked; an item is greyed when
+	/// such a command is not available.
 	/// </summary>
 	public class MenuBuilder
 	{
-		private delegate Command CommandMaker();
-
 		private const string HomePage = "http://project-home.example";
+
+		// The explorer node a popup is made for; empty in the main menu
+		private string _databaseName;
+		private string _objectName;
+		private Table _table;
+		private StoredProcedure _sp;
+
+		// Generate Script items write to a file rather than into a new session
+		private bool _toFile = false;
+
+		// GenerateScript looks its database up on the server when made, so one made per popup greys them all
+		private Command _generateProbe;
+
+		// The main menu's lists that are refilled when they open
+		private MenuCommand _recent;
+		private MenuCommand _window;
+
+		private MenuBuilder(string databaseName, string objectName, Table table, StoredProcedure sp)
+		{
+			_databaseName = databaseName;
+			_objectName = objectName;
+			_table = table;
+			_sp = sp;
+		}
 
 		/// <summary>
 		/// Replaces the menu's commands with the main menu for the current engine state.
 		/// </summary>
 		public static void FillMainManu(MenuControl menu)
 		{
-			menu.MenuCommands.Clear();
-
-			MenuCommand fileMenu = menu.MenuCommands.Add(new MenuCommand("&File"));
-			MenuCommandCollection file = fileMenu.MenuCommands;
-			Add(file, "&Open Session...", () => new NewSession(), Icon(() => Images.Open), Shortcut.CtrlO);
-			Add(file, "&Load Statement From File...", () => new LoadStatementFromFile(), Icon(() => Images.OpenDocument));
-			Add(file, "&Save Statement to File", () => new SaveStatmentToFile(), Icon(() => Images.Save), Shortcut.CtrlS);
-			MenuCommand recent = new MenuCommand("&Recent Statements");
-			file.Add(recent);
-			FillRecentStatements(recent);
-			fileMenu.PopupStart += delegate { FillRecentStatements(recent); };
-			Separator(file);
-			Add(file, "&Close Session", () => new CloseSession());
-			Add(file, "Close &All Sessions", () => new CloseAllSessions());
-			Separator(file);
-			Add(file, "E&xit", () => new CloseApplication());
-
-			MenuCommandCollection view = Sub(menu.MenuCommands, "&View");
-			Add(view, "&Database Explorer", () => new ShowDatabseExplorer());
-			Add(view, "&Files", () => new ShowFileExplorerPanel());
-			Add(view, "&Sessions", () => new ShowSessionList());
-			Add(view, "&Note Pad", () => new ShowScratchPadPanel());
-			Separator(view);
-			Action(view, "Na&vigation Panel", true, delegate { new NavPanelForm().Show(); });
-
-			MenuCommandCollection session = Sub(menu.MenuCommands, "&Session");
-			Add(session, "&Parse Statement", () => new ToDoCommand("Parsing a statement without running it is not written yet."));
-			Add(session, "Open in &osql", () => new OpenOsqlForSession());
-			Add(session, "&Library Header...", () => new ShowLibraryHeaderForStatement(), Icon(() => Images.Properties));
-
-			MenuCommandCollection results = Sub(menu.MenuCommands, "&Results");
-			Add(results, "Copy as &Fixed Width Text", () => new CopyGridAsFixedWidthAscii());
-			Add(results, "Copy as &HTML", () => new CopyGridAsHTML());
-			Add(results, "Copy as &XML", () => new CopyGridAsXML());
-			Separator(results);
-			Add(results, "Save as H&TML...", () => new SaveGridAsHTML());
-			Add(results, "Save as X&ML...", () => new SaveGridAsXML());
-
-			MenuCommandCollection db = Sub(menu.MenuCommands, "&Database");
-			Add(db, "&New Database...", () => new CreateDB());
-			Add(db, "&Backup Database...", () => new BackupDB());
-			Add(db, "&Restore Database...", () => new RestoreDB());
-			// Made with a database, TransferDB looks it up on the server; a plain one answers IsAvailable alike.
-			Add(db, "&Transfer Database to tempdb", () => new TransferDB(ActiveDatabaseName()), new TransferDB());
-			Separator(db);
-			Add(db, "&Schema Report", () => new GenerateSchemaReport());
-
-			MenuCommandCollection tools = Sub(menu.MenuCommands, "&Tools");
-			MenuCommandCollection source = Sub(tools, "&Source Control");
-			Add(source, "&Get Latest", () => new GetLatest(ActiveSourceFile()));
-			Add(source, "Check &Out", () => new CheckOutFile(ActiveSourceFile()));
-			Add(source, "Check &In", () => new CheckInFile(ActiveSourceFile()));
-			Separator(tools);
-			Add(tools, "&Options...", () => new ShowOptionsForm(), Icon(() => Images.Tools));
-
-			MenuCommand window = menu.MenuCommands.Add(new MenuCommand("&Window"));
-			FillWindowMenu(window.MenuCommands);
-			window.PopupStart += delegate { FillWindowMenu(window.MenuCommands); };
-
-			MenuCommandCollection help = Sub(menu.MenuCommands, "&Help");
-			Add(help, "&Help Topics", () => new ShowHelpFile(), Icon(() => Images.Help), Shortcut.F1);
-			Add(help, "SqlBuddy on the &Web", () => new OpenBrowser(HomePage), Icon(() => Images.Home));
-			Separator(help);
-			Add(help, "&About SqlBuddy", () => new ShowAboutForm());
+			new MenuBuilder("", "", null, null).FillMainMenu(menu);
 		}
 
 		/// <summary>
@@ -97,60 +56,54 @@ namespace SqlBuddy.GUI.Menus
 		public static PopupMenu GetDbExplorerGeneralMenu()
 		{
 			PopupMenu popup = new PopupMenu();
-			Add(popup.MenuCommands, "&New Database...", () => new CreateDB());
-			Add(popup.MenuCommands, "&Restore Database...", () => new RestoreDB());
-			Add(popup.MenuCommands, "&Backup Database...", () => new BackupDB());
+			MenuBuilder builder = new MenuBuilder("", "", null, null);
+			builder.Add(popup.MenuCommands, "&New Database...");
+			builder.Add(popup.MenuCommands, "&Restore Database...");
+			builder.Add(popup.MenuCommands, "&Backup Database...");
 			Separator(popup.MenuCommands);
-			Action(popup.MenuCommands, "Re&fresh", true, new MethodInvoker(RefreshExplorer));
+			builder.Add(popup.MenuCommands, "Re&fresh");
 			return popup;
 		}
 
 		public static PopupMenu GetDbExplorerDbPopup(string databaseName)
 		{
 			PopupMenu popup = new PopupMenu();
-			Add(popup.MenuCommands, "&New Database...", () => new CreateDB());
-			Add(popup.MenuCommands, "&Backup Database...", () => new BackupDB(databaseName));
-			Add(popup.MenuCommands, "&Restore Database...", () => new RestoreDB(databaseName));
-			Add(popup.MenuCommands, "&Transfer to tempdb", () => new TransferDB(databaseName), new TransferDB());
-			Action(popup.MenuCommands, "&Schema Report", new GenerateSchemaReport(databaseName).IsAvailable, delegate { RunSchemaReport(databaseName); });
+			MenuBuilder builder = new MenuBuilder(databaseName, "", null, null);
+			builder.Add(popup.MenuCommands, "&New Database...");
+			builder.Add(popup.MenuCommands, "&Backup Database...");
+			builder.Add(popup.MenuCommands, "&Restore Database...");
+			builder.Add(popup.MenuCommands, "&Transfer to tempdb");
+			builder.Add(popup.MenuCommands, "&Schema Report");
 			Separator(popup.MenuCommands);
-			Add(popup.MenuCommands, "&Delete Database", () => new Delete(databaseName, databaseName, ObjectType.Database));
+			builder.Add(popup.MenuCommands, "&Delete Database");
 			Separator(popup.MenuCommands);
-			Action(popup.MenuCommands, "Re&fresh", true, new MethodInvoker(RefreshExplorer));
+			builder.Add(popup.MenuCommands, "Re&fresh");
 			return popup;
 		}
 
 		public static PopupMenu GetDbExlorerViewPopup(string viewName, string databaseName, Table view)
 		{
 			PopupMenu popup = new PopupMenu();
-			Add(popup.MenuCommands, "&Open", () => new OpenTable(viewName, databaseName, 50));
-			AddScripts(Sub(popup.MenuCommands, "&Script"), true, (type) => new ScriptTable(view, type));
-			Add(popup.MenuCommands, "&Report Card", () => new ShowTableReportCard(Engine.Instance.ActiveSession.Database, view));
+			MenuBuilder builder = new MenuBuilder(databaseName, viewName, view, null);
+			builder.Add(popup.MenuCommands, "&Open");
+			builder.AddScripts(Sub(popup.MenuCommands, "&Script"), true);
+			builder.Add(popup.MenuCommands, "&Report Card");
 			Separator(popup.MenuCommands);
-			Add(popup.MenuCommands, "&Delete View", () => new Delete(viewName, databaseName, ObjectType.View));
+			builder.Add(popup.MenuCommands, "&Delete View");
 			return popup;
 		}
 
 		public static PopupMenu GetDbExlorerTablePopup(string tableName, string databaseName, Table table)
 		{
 			PopupMenu popup = new PopupMenu();
-			Add(popup.MenuCommands, "&Open", () => new OpenTable(tableName, databaseName, 50));
+			MenuBuilder builder = new MenuBuilder(databaseName, tableName, table, null);
+			builder.Add(popup.MenuCommands, "&Open");
 			// The scripter writes a table only as CREATE or DROP.
-			AddScripts(Sub(popup.MenuCommands, "&Script"), false, (type) => new ScriptTable(table, type));
-			// GenerateScript looks the database up on the server when made; one made here answers for all.
-			Command probe = Make(() => new GenerateScript(ScriptType.CREATE, ObjectType.Table, tableName, databaseName, false));
-			foreach (bool toFile in new bool[] { false, true })
-			{
-				MenuCommandCollection gen = Sub(popup.MenuCommands, toFile ? "Generate Script to &File" : "&Generate Script to Session");
-				Add(gen, "CREATE", () => new GenerateScript(ScriptType.CREATE, ObjectType.Table, tableName, databaseName, toFile), probe);
-				Add(gen, "DROP", () => new GenerateScript(ScriptType.DROP, ObjectType.Table, tableName, databaseName, toFile), probe);
-				// INSERT and UPDATE make a procedure from the table's columns.
-				Add(gen, "INSERT Procedure", () => new GenerateScript(ScriptType.INSERT, ObjectType.StoredProc, tableName, databaseName, toFile), probe);
-				Add(gen, "UPDATE Procedure", () => new GenerateScript(ScriptType.UPDATE, ObjectType.StoredProc, tableName, databaseName, toFile), probe);
-			}
-			Add(popup.MenuCommands, "&Report Card", () => new ShowTableReportCard(Engine.Instance.ActiveSession.Database, table));
+			builder.AddScripts(Sub(popup.MenuCommands, "&Script"), false);
+			builder.AddGenerateScripts(popup.MenuCommands);
+			builder.Add(popup.MenuCommands, "&Report Card");
 			Separator(popup.MenuCommands);
-			Add(popup.MenuCommands, "&Delete Table", () => new Delete(tableName, databaseName, ObjectType.Table));
+			builder.Add(popup.MenuCommands, "&Delete Table");
 			return popup;
 		}
 
@@ -158,119 +111,183 @@ namespace SqlBuddy.GUI.Menus
 		{
 			string databaseName = sp._context != null ? sp._context.Name : ActiveDatabaseName();
 			PopupMenu popup = new PopupMenu();
-			Add(popup.MenuCommands, "&Open", () => new OpenSP(sp.Name, databaseName));
-			AddScripts(Sub(popup.MenuCommands, "&Script"), true, (type) => new ScriptSproc(sp, type));
-			Command probe = Make(() => new GenerateScript(ScriptType.CREATE, ObjectType.StoredProc, sp.Name, databaseName, false));
-			foreach (bool toFile in new bool[] { false, true })
-			{
-				MenuCommandCollection gen = Sub(popup.MenuCommands, toFile ? "Generate Script to &File" : "&Generate Script to Session");
-				Add(gen, "CREATE", () => new GenerateScript(ScriptType.CREATE, ObjectType.StoredProc, sp.Name, databaseName, toFile), probe);
-				Add(gen, "DROP", () => new GenerateScript(ScriptType.DROP, ObjectType.StoredProc, sp.Name, databaseName, toFile), probe);
-				Add(gen, "ALTER", () => new GenerateScript(ScriptType.ALTER, ObjectType.StoredProc, sp.Name, databaseName, toFile), probe);
-			}
+			MenuBuilder builder = new MenuBuilder(databaseName, sp.Name, null, sp);
+			builder.Add(popup.MenuCommands, "&Open");
+			builder.AddScripts(Sub(popup.MenuCommands, "&Script"), true);
+			builder.AddGenerateScripts(popup.MenuCommands);
 			Separator(popup.MenuCommands);
-			Add(popup.MenuCommands, "&Delete Procedure", () => new Delete(sp.Name, databaseName, ObjectType.StoredProc));
+			builder.Add(popup.MenuCommands, "&Delete Procedure");
 			return popup;
 		}
 
-		#region Helpers
+		#region Building
 
-		private static void AddScripts(MenuCommandCollection parent, bool alter, Converter<DbScriptType, Command> make)
+		private void FillMainMenu(MenuControl menu)
 		{
-			Add(parent, "As &CREATE", () => make(DbScriptType.Create));
-			Add(parent, "As &DROP", () => make(DbScriptType.Drop));
+			menu.MenuCommands.Clear();
+			bool icons = IconsLoaded();
+
+			MenuCommand fileMenu = menu.MenuCommands.Add(new MenuCommand("&File"));
+			fileMenu.PopupStart += new EventHandler(HandleFileMenuOpening);
+			MenuCommandCollection file = fileMenu.MenuCommands;
+			Add(file, "&Open Session...", icons ? Images.Open : null, Shortcut.CtrlO);
+			Add(file, "&Load Statement From File...", icons ? Images.OpenDocument : null, Shortcut.None);
+			Add(file, "&Save Statement to File", icons ? Images.Save : null, Shortcut.CtrlS);
+			Add(file, "Save Statement &As...");
+			_recent = file.Add(new MenuCommand("&Recent Statements"));
+			FillRecentStatements();
+			Separator(file);
+			Add(file, "&Close Session");
+			Add(file, "Close &All Sessions");
+			Separator(file);
+			Add(file, "E&xit");
+
+			MenuCommandCollection view = Sub(menu.MenuCommands, "&View");
+			Add(view, "&Database Explorer");
+			Add(view, "&Files");
+			Add(view, "&Sessions");
+			Add(view, "&Note Pad");
+			Separator(view);
+			Add(view, "Na&vigation Panel");
+
+			MenuCommandCollection session = Sub(menu.MenuCommands, "&Session");
+			Add(session, "Open in &osql");
+			Add(session, "&Library Header...", icons ? Images.Properties : null, Shortcut.None);
+
+			MenuCommandCollection results = Sub(menu.MenuCommands, "&Results");
+			Add(results, "Copy as &Fixed Width Text");
+			Add(results, "Copy as &HTML");
+			Add(results, "Copy as &XML");
+			Separator(results);
+			Add(results, "Save as H&TML...");
+			Add(results, "Save as X&ML...");
+
+			MenuCommandCollection db = Sub(menu.MenuCommands, "&Database");
+			Add(db, "&New Database...");
+			Add(db, "&Backup Database...");
+			Add(db, "&Restore Database...");
+			Add(db, "&Transfer Database to tempdb");
+			Separator(db);
+			Add(db, "&Schema Report");
+
+			MenuCommandCollection tools = Sub(menu.MenuCommands, "&Tools");
+			MenuCommandCollection source = Sub(tools, "&Source Control");
+			Add(source, "&Get Latest");
+			Add(source, "Check &Out");
+			Add(source, "Check &In");
+			Separator(tools);
+			Add(tools, "&Options...", icons ? Images.Tools : null, Shortcut.None);
+
+			_window = menu.MenuCommands.Add(new MenuCommand("&Window"));
+			_window.PopupStart += new EventHandler(HandleWindowMenuOpening);
+			FillWindowMenu();
+
+			MenuCommandCollection help = Sub(menu.MenuCommands, "&Help");
+			Add(help, "&Help Topics", icons ? Images.Help : null, Shortcut.F1);
+			Add(help, "SqlBuddy on the &Web", icons ? Images.Home : null, Shortcut.None);
+			Separator(help);
+			Add(help, "&About SqlBuddy");
+		}
+
+		private void AddScripts(MenuCommandCollection parent, bool alter)
+		{
+			Add(parent, "As &CREATE");
+			Add(parent, "As &DROP");
 			if (alter)
-				Add(parent, "As &ALTER", () => make(DbScriptType.Alter));
+				Add(parent, "As &ALTER");
+		}
+
+		/// <summary>
+		/// The same scripts into a new session and, through a builder that writes to a file, into a file.
+		/// </summary>
+		private void AddGenerateScripts(MenuCommandCollection parent)
+		{
+			AddGenerateScripts(parent, "&Generate Script to Session");
+			MenuBuilder toFile = new MenuBuilder(_databaseName, _objectName, _table, _sp);
+			toFile._toFile = true;
+			toFile._generateProbe = _generateProbe;
+			toFile.AddGenerateScripts(parent, "Generate Script to &File");
+		}
+
+		/// <summary>
+		/// INSERT and UPDATE make a procedure from a table's columns.
+		/// </summary>
+		private void AddGenerateScripts(MenuCommandCollection parent, string text)
+		{
+			MenuCommandCollection gen = Sub(parent, text);
+			Add(gen, "CREATE");
+			Add(gen, "DROP");
+			if (_sp == null)
+			{
+				Add(gen, "INSERT Procedure");
+				Add(gen, "UPDATE Procedure");
+			}
+			else
+			{
+				Add(gen, "ALTER");
+			}
 		}
 
 		/// <summary>
 		/// Saving or loading a statement adds a recent file without an engine change, so the list is also
-		/// refilled when the File menu opens.
+		/// refilled when the File menu opens. Each item is titled with its file.
 		/// </summary>
-		private static void FillRecentStatements(MenuCommand recent)
+		private void FillRecentStatements()
 		{
-			recent.MenuCommands.Clear();
+			_recent.MenuCommands.Clear();
 			foreach (string statementFile in Engine.Instance.AppSettings.RecentStatementFiles)
 			{
 				if (statementFile != "")
-					Add(recent.MenuCommands, statementFile, () => new LoadStatementFromFile(statementFile));
+					Add(_recent.MenuCommands, statementFile, null, Shortcut.None, statementFile);
 			}
-			recent.Enabled = recent.MenuCommands.Count > 0;
+			_recent.Enabled = _recent.MenuCommands.Count > 0;
 		}
 
 		/// <summary>
 		/// MDI children and their titles change without an engine change, so this also runs when the
-		/// Window menu opens.
+		/// Window menu opens. A child's item holds its form.
 		/// </summary>
-		private static void FillWindowMenu(MenuCommandCollection window)
+		private void FillWindowMenu()
 		{
+			MenuCommandCollection window = _window.MenuCommands;
 			window.Clear();
-			Add(window, "&Cascade", () => new LayoutMdiWindows(MdiLayout.Cascade));
-			Add(window, "Tile &Horizontally", () => new LayoutMdiWindows(MdiLayout.TileHorizontal), Icon(() => Images.Tiles));
-			Add(window, "Tile &Vertically", () => new LayoutMdiWindows(MdiLayout.TileVertical));
-			Add(window, "&Arrange Icons", () => new LayoutMdiWindows(MdiLayout.ArrangeIcons));
+			Add(window, "&Cascade");
+			Add(window, "Tile &Horizontally", IconsLoaded() ? Images.Tiles : null, Shortcut.None);
+			Add(window, "Tile &Vertically");
+			Add(window, "&Arrange Icons");
 			Separator(window);
-			bool any = Engine.Instance.Sessions.Count > 0;
-			Action(window, "&Next Window", any, delegate { MainForm.Instance.Controller.SwitchSessionWindow(null, true); }, Shortcut.CtrlF6);
-			Action(window, "&Previous Window", any, delegate { MainForm.Instance.Controller.SwitchSessionWindow(null, false); }, Shortcut.CtrlShiftF6);
+			Add(window, "&Next Window", null, Shortcut.CtrlF6);
+			Add(window, "&Previous Window", null, Shortcut.CtrlShiftF6);
 			if (MainForm.Instance == null || MainForm.Instance.MdiChildren.Length == 0)
 				return;
 			Separator(window);
 			int i = 1;
 			foreach (Form child in MainForm.Instance.MdiChildren)
-				Add(window, "&" + i++ + " " + child.Text, () => new ActivateMdiWindow(child));
+			{
+				Add(window, "&" + i + " " + child.Text, null, Shortcut.None, child);
+				i++;
+			}
+		}
+
+		private void Add(MenuCommandCollection parent, string text)
+		{
+			Add(parent, text, null, Shortcut.None, null);
+		}
+
+		private void Add(MenuCommandCollection parent, string text, Image image, Shortcut shortcut)
+		{
+			Add(parent, text, image, shortcut, null);
 		}
 
 		/// <summary>
-		/// Refreshes the docked Database Explorer, showing it first when it is not yet.
+		/// An item dispatching to HandleMenuEvent, greyed by IsAvailable; tag is the file or window it opens.
 		/// </summary>
-		private static void RefreshExplorer()
+		private void Add(MenuCommandCollection parent, string text, Image image, Shortcut shortcut, object tag)
 		{
-			new ShowDatabseExplorer().Run();
-			MainForm.Instance.RefreshContent();
-		}
-
-		/// <summary>
-		/// The report reads the session's current catalogue, so that is the node's database while it runs.
-		/// </summary>
-		private static void RunSchemaReport(string databaseName)
-		{
-			Session session = Engine.Instance.ActiveSession;
-			string previous = session.DatabaseName;
-			session.DatabaseName = databaseName;
-			try
-			{
-				new GenerateSchemaReport(databaseName).Run();
-			}
-			finally
-			{
-				session.DatabaseName = previous;
-			}
-		}
-
-		private static string ActiveDatabaseName()
-		{
-			return Engine.Instance.ActiveSession == null ? "" : Engine.Instance.ActiveSession.DatabaseName;
-		}
-
-		private static string ActiveSourceFile()
-		{
-			return Engine.Instance.ActiveStatement == null ? "" : Engine.Instance.ActiveStatement.SourceFile;
-		}
-
-		/// <summary>
-		/// Images.* throw until MainForm has loaded its icon strip, which comes after the first fill.
-		/// </summary>
-		private static Image Icon(Func<Image> image)
-		{
-			try
-			{
-				return image();
-			}
-			catch (NullReferenceException)
-			{
-				return null;
-			}
+			MenuCommand item = new MenuCommand(text, image, shortcut, new EventHandler(HandleMenuEvent));
+			item.Tag = tag;
+			item.Enabled = IsAvailable(item);
+			parent.Add(item);
 		}
 
 		private static MenuCommandCollection Sub(MenuCommandCollection parent, string text)
@@ -283,53 +300,254 @@ namespace SqlBuddy.GUI.Menus
 			parent.Add(new MenuCommand("-"));
 		}
 
-		private static void Add(MenuCommandCollection parent, string text, CommandMaker make, Image image = null, Shortcut shortcut = Shortcut.None)
-		{
-			Add(parent, text, make, Make(make), image, shortcut);
-		}
-
 		/// <summary>
-		/// The item is greyed unless probe, a command like the one a click makes, is available.
+		/// Images.* throw until MainForm has loaded its icon strip, which comes after the first fill.
 		/// </summary>
-		private static void Add(MenuCommandCollection parent, string text, CommandMaker make, Command probe, Image image = null, Shortcut shortcut = Shortcut.None)
-		{
-			Action(parent, text, probe != null && probe.IsAvailable, delegate { make().Run(); }, shortcut, image);
-		}
-
-		/// <summary>
-		/// An item running the action; a failure (e.g. a program it starts is missing) is reported, not
-		/// left to end the program.
-		/// </summary>
-		private static void Action(MenuCommandCollection parent, string text, bool enabled, MethodInvoker action, Shortcut shortcut = Shortcut.None, Image image = null)
-		{
-			MenuCommand item = new MenuCommand(text, image, shortcut, delegate
-			{
-				try
-				{
-					action();
-				}
-				catch (Exception ex)
-				{
-					MessageBox.Show(ex.Message, text.Replace("&", ""));
-				}
-			});
-			item.Enabled = enabled;
-			parent.Add(item);
-		}
-
-		/// <summary>
-		/// Null when the command cannot be made now (several read the active session when made).
-		/// </summary>
-		private static Command Make(CommandMaker make)
+		private static bool IconsLoaded()
 		{
 			try
 			{
-				return make();
+				return Images.New != null;
+			}
+			catch (NullReferenceException)
+			{
+				return false;
+			}
+		}
+
+		#endregion
+
+		#region Events
+
+		private void HandleFileMenuOpening(object sender, EventArgs e)
+		{
+			FillRecentStatements();
+		}
+
+		private void HandleWindowMenuOpening(object sender, EventArgs e)
+		{
+			FillWindowMenu();
+		}
+
+		/// <summary>
+		/// Menu items dispatch this event: the few that run no command act here, the others run the
+		/// command MakeCommand makes for them. A failure (e.g. a program it starts is missing) is
+		/// reported, not left to end the program.
+		/// </summary>
+		private void HandleMenuEvent(object sender, EventArgs e)
+		{
+			MenuCommand item = (MenuCommand) sender;
+			try
+			{
+				switch (item.Text)
+				{
+					case "Na&vigation Panel":
+						new NavPanelForm().Show();
+						break;
+					case "Re&fresh":
+						// Shows the docked Database Explorer first when it is not yet.
+						new ShowDatabseExplorer().Run();
+						MainForm.Instance.RefreshContent();
+						break;
+					case "&Next Window":
+						MainForm.Instance.Controller.SwitchSessionWindow(null, true);
+						break;
+					case "&Previous Window":
+						MainForm.Instance.Controller.SwitchSessionWindow(null, false);
+						break;
+					default:
+						MakeCommand(item).Run();
+						break;
+				}
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, item.Text.Replace("&", ""));
+			}
+		}
+
+		/// <summary>
+		/// An item is greyed unless a command like the one a click makes is available; one that can't
+		/// be made now (several read the active session when made) is greyed too.
+		/// </summary>
+		private bool IsAvailable(MenuCommand item)
+		{
+			try
+			{
+				switch (item.Text)
+				{
+					case "Na&vigation Panel":
+					case "Re&fresh":
+						return true;
+					case "&Next Window":
+					case "&Previous Window":
+						return Engine.Instance.Sessions.Count > 0;
+					case "&Transfer Database to tempdb":
+					case "&Transfer to tempdb":
+						// Made with a database, TransferDB looks it up on the server; a plain one answers alike.
+						return new DatabaseServices.TransferDB().IsAvailable;
+					case "CREATE":
+					case "DROP":
+					case "ALTER":
+					case "INSERT Procedure":
+					case "UPDATE Procedure":
+						if (_generateProbe == null)
+							_generateProbe = MakeCommand(item);
+						return _generateProbe.IsAvailable;
+					default:
+						return MakeCommand(item).IsAvailable;
+				}
 			}
 			catch (Exception)
 			{
-				return null;
+				return false;
 			}
+		}
+
+		/// <summary>
+		/// The command an item runs, made from its text and the node the menu was made for.
+		/// </summary>
+		private Command MakeCommand(MenuCommand item)
+		{
+			switch (item.Text)
+			{
+				case "&Open Session...":
+					return new NewSession();
+				case "&Load Statement From File...":
+					return new LoadStatementFromFile();
+				case "&Save Statement to File":
+					return new SaveStatmentToFile();
+				case "Save Statement &As...":
+					return new SaveStatmentToFile(true);
+				case "&Close Session":
+					return new CloseSession();
+				case "Close &All Sessions":
+					return new CloseAllSessions();
+				case "E&xit":
+					return new CloseApplication();
+				case "&Database Explorer":
+					return new ShowDatabseExplorer();
+				case "&Files":
+					return new ShowFileExplorerPanel();
+				case "&Sessions":
+					return new ShowSessionList();
+				case "&Note Pad":
+					return new ShowScratchPadPanel();
+				case "Open in &osql":
+					return new OpenOsqlForSession();
+				case "&Library Header...":
+					return new ShowLibraryHeaderForStatement();
+				case "Copy as &Fixed Width Text":
+					return new CopyGridAsFixedWidthAscii();
+				case "Copy as &HTML":
+					return new CopyGridAsHTML();
+				case "Copy as &XML":
+					return new CopyGridAsXML();
+				case "Save as H&TML...":
+					return new SaveGridAsHTML();
+				case "Save as X&ML...":
+					return new SaveGridAsXML();
+				case "&New Database...":
+					return new DatabaseServices.CreateDB();
+				case "&Backup Database...":
+					if (_databaseName == "")
+						return new DatabaseServices.BackupDB();
+					return new DatabaseServices.BackupDB(_databaseName);
+				case "&Restore Database...":
+					if (_databaseName == "")
+						return new DatabaseServices.RestoreDB();
+					return new DatabaseServices.RestoreDB(_databaseName);
+				case "&Transfer Database to tempdb":
+					return new DatabaseServices.TransferDB(ActiveDatabaseName());
+				case "&Transfer to tempdb":
+					return new DatabaseServices.TransferDB(_databaseName);
+				case "&Schema Report":
+					if (_databaseName == "")
+						return new GenerateSchemaReport();
+					return new GenerateSchemaReport(_databaseName);
+				case "&Delete Database":
+					return new DatabaseServices.Delete(_databaseName, _databaseName, DatabaseServices.ObjectType.Database);
+				case "&Get Latest":
+					return new GetLatest(ActiveSourceFile());
+				case "Check &Out":
+					return new CheckOutFile(ActiveSourceFile());
+				case "Check &In":
+					return new CheckInFile(ActiveSourceFile());
+				case "&Options...":
+					return new ShowOptionsForm();
+				case "&Cascade":
+					return new LayoutMdiWindows(MdiLayout.Cascade);
+				case "Tile &Horizontally":
+					return new LayoutMdiWindows(MdiLayout.TileHorizontal);
+				case "Tile &Vertically":
+					return new LayoutMdiWindows(MdiLayout.TileVertical);
+				case "&Arrange Icons":
+					return new LayoutMdiWindows(MdiLayout.ArrangeIcons);
+				case "&Help Topics":
+					return new ShowHelpFile();
+				case "SqlBuddy on the &Web":
+					return new OpenBrowser(HomePage);
+				case "&About SqlBuddy":
+					return new ShowAboutForm();
+				case "&Open":
+					if (_sp != null)
+						return new DatabaseServices.OpenSP(_objectName, _databaseName);
+					return new DatabaseServices.OpenTable(_objectName, _databaseName, 50);
+				case "As &CREATE":
+					return Script(DbScriptType.Create);
+				case "As &DROP":
+					return Script(DbScriptType.Drop);
+				case "As &ALTER":
+					return Script(DbScriptType.Alter);
+				case "&Report Card":
+					return new ShowTableReportCard(Engine.Instance.ActiveSession.Database, _table);
+				case "&Delete View":
+					return new DatabaseServices.Delete(_objectName, _databaseName, DatabaseServices.ObjectType.View);
+				case "&Delete Table":
+					return new DatabaseServices.Delete(_objectName, _databaseName, DatabaseServices.ObjectType.Table);
+				case "&Delete Procedure":
+					return new DatabaseServices.Delete(_objectName, _databaseName, DatabaseServices.ObjectType.StoredProc);
+				case "CREATE":
+					return Generate(DatabaseServices.ScriptType.CREATE);
+				case "DROP":
+					return Generate(DatabaseServices.ScriptType.DROP);
+				case "ALTER":
+					return Generate(DatabaseServices.ScriptType.ALTER);
+				case "INSERT Procedure":
+					return new DatabaseServices.GenerateScript(DatabaseServices.ScriptType.INSERT, DatabaseServices.ObjectType.StoredProc, _objectName, _databaseName, _toFile);
+				case "UPDATE Procedure":
+					return new DatabaseServices.GenerateScript(DatabaseServices.ScriptType.UPDATE, DatabaseServices.ObjectType.StoredProc, _objectName, _databaseName, _toFile);
+				default:
+					// Recent statements hold their file, the Window menu's children their form.
+					if (item.Tag is Form)
+						return new ActivateMdiWindow((Form) item.Tag);
+					if (item.Tag is string)
+						return new LoadStatementFromFile((string) item.Tag);
+					throw new ApplicationException("Unknown menu command: " + item.Text);
+			}
+		}
+
+		private Command Script(DbScriptType type)
+		{
+			if (_sp != null)
+				return new DatabaseServices.ScriptSproc(_sp, type);
+			return new DatabaseServices.ScriptTable(_table, type);
+		}
+
+		private Command Generate(DatabaseServices.ScriptType type)
+		{
+			DatabaseServices.ObjectType objectType = _sp != null ? DatabaseServices.ObjectType.StoredProc : DatabaseServices.ObjectType.Table;
+			return new DatabaseServices.GenerateScript(type, objectType, _objectName, _databaseName, _toFile);
+		}
+
+		private static string ActiveDatabaseName()
+		{
+			return Engine.Instance.ActiveSession == null ? "" : Engine.Instance.ActiveSession.DatabaseName;
+		}
+
+		private static string ActiveSourceFile()
+		{
+			return Engine.Instance.ActiveStatement == null ? "" : Engine.Instance.ActiveStatement.SourceFile;
 		}
 
 		#endregion

@@ -88,6 +88,10 @@ namespace SqlBuddy.GUI.Util
 			Crownwood.Magic.Controls.TabPage page = PageOf(sender);
 			if (page != null)
 			{
+				// A neighbour of the selected page is selected first, so it shows and its session becomes the active one.
+				int i = _tabs.TabPages.IndexOf(page);
+				if (_tabs.SelectedTab == page && _tabs.TabPages.Count > 1)
+					Select(_tabs.TabPages[i == 0 ? 1 : i - 1]);
 				_tabs.TabPages.Remove(page);
 				page.Dispose();
 			}
