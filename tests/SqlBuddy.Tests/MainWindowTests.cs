@@ -83,6 +83,14 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
+		public void NotePadOpensAsAPadWithATextBoxForNotes()
+		{
+			MenuControl menu = MainForm.Instance.Controls.OfType<MenuControl>().Single();
+			Cmd(menu.MenuCommands, "Note Pad").PerformClick();
+			Assert.True(Find<RichTextBox>(MainForm.Instance).Visible);
+		}
+
+		[Fact]
 		public void LayoutFollowsTheSettingAndWindowTitlesFollowTheirControls()
 		{
 			Settings settings = Engine.Instance.AppSettings;
