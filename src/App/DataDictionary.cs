@@ -30,7 +30,8 @@ namespace SqlBuddy.App
 		}
 
 		/// <summary>
-		/// The current database's catalogue; null when the schema doesn't list it.
+		/// The current database's catalogue, read from the server anew on each read; null when the schema
+		/// doesn't list it.
 		/// </summary>
 		internal Catalogue Catalogue
 		{
@@ -51,12 +52,20 @@ namespace SqlBuddy.App
 
 		public ArrayList Tables
 		{
-			get { return Catalogue == null ? new ArrayList() : Names(Catalogue.Tables); }
+			get
+			{
+				Catalogue c = Catalogue;
+				return c == null ? new ArrayList() : Names(c.Tables);
+			}
 		}
 
 		public IList StoredProcedures
 		{
-			get { return Catalogue == null ? new ArrayList() : Names(Catalogue.StoredProcedures); }
+			get
+			{
+				Catalogue c = Catalogue;
+				return c == null ? new ArrayList() : Names(c.StoredProcedures);
+			}
 		}
 
 		/// <summary>

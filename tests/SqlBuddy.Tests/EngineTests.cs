@@ -1,4 +1,3 @@
-using System.Data;
 using System.Threading;
 using NotificationHandler = SqlBuddy.GUI.Selector.NotificationHandler;
 
