@@ -93,10 +93,10 @@ namespace SqlBuddy.App
 			ActiveSession = session;
 			ActiveSession.SessionId = (_nextSessionId++) + 1;
 			
-			_activeSession.OnHistoryChanged += new NotificationHandler(OnEngineChanged);
-			_activeSession.OnDatabaseChanged += new NotificationHandler(OnEngineChanged);
+			_activeSession.OnHistoryChanged += new NotificationHandler(AnnounceEngineChanged);
+			_activeSession.OnDatabaseChanged += new NotificationHandler(AnnounceEngineChanged);
 			_activeSession.OnDatabaseChanged += new NotificationHandler(AnnounceCatalogueSwitched);
-			_activeSession.OnSessionStateChanged += new NotificationHandler(OnEngineChanged);
+			_activeSession.OnSessionStateChanged += new NotificationHandler(AnnounceEngineChanged);
 
 			if (SessionAdded != null)
 			{
@@ -104,6 +104,14 @@ namespace SqlBuddy.App
 			}
 
 			return _activeSession;
+		}
+
+		private void AnnounceEngineChanged()
+		{
+			if (OnEngineChanged != null)
+			{
+				OnEngineChanged();
+			}
 		}
 
 		private void AnnounceCatalogueSwitched()

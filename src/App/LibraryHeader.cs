@@ -85,7 +85,8 @@ namespace SqlBuddy.App
 			{
 				return "";
 			}
-			return "/*<library-header><keywords>" + Keywords + "</keywords><description>" + Description + "</description></library-header>*/";
+			// The texts are escaped, so "&" or "<" in them keeps the header well-formed XML.
+			return "/*<library-header><keywords>" + System.Security.SecurityElement.Escape(Keywords) + "</keywords><description>" + System.Security.SecurityElement.Escape(Description) + "</description></library-header>*/";
 		}
 
 		public string RemainingFileContents

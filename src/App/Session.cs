@@ -100,6 +100,10 @@ namespace SqlBuddy.App
 		public void Close()
 		{
 			_database.Close();
+			if (_activeSqlServer != null)
+			{
+				_activeSqlServer.DisConnect();
+			}
 			
 			if (OnClose != null)
 			{
@@ -421,12 +425,12 @@ namespace SqlBuddy.App
 				{
 					_activeSqlServer = new SQLDMO.SQLServerClass();
 
-					_activeSqlServer.LoginSecure = Engine.Instance.ActiveSession.ConnectionProfileUsed.UseTrusted;
+					_activeSqlServer.LoginSecure = ConnectionProfileUsed.UseTrusted;
 					
 					_activeSqlServer.Connect(
-					                         Engine.Instance.ActiveSession.ConnectionProfileUsed.ServerName,
-					                         Engine.Instance.ActiveSession.ConnectionProfileUsed.UserName	,
-					                         Engine.Instance.ActiveSession.ConnectionProfileUsed.Password);
+					                         ConnectionProfileUsed.ServerName,
+					                         ConnectionProfileUsed.UserName	,
+					                         ConnectionProfileUsed.Password);
 				}
 				
 				return _activeSqlServer;

@@ -40,9 +40,11 @@ namespace SqlBuddy.GUI
 			Session session = Engine.Instance.ActiveSession;
 
 
-			// SelectedNode can be null when the double-click lands off a node, and
-			// compIntellisenseAdd reads its Text.
+			// SelectedNode can be null when the double-click lands off a node; then nothing is
+			// inserted.
 			TreeNode node1 = properties.SelectedNode;
+			if (node1 == null)
+				return;
 
 			compIntellisenseAdd(node1,session);
 		}

@@ -376,9 +376,9 @@ namespace SqlBuddy.GUI
 			int i = 0;
 			foreach( string item in comboBoxDatabases.Items )
 			{
-				// The item name is lowercased, but the typed character is compared as typed. The
-				// first item that starts with that character is selected.
-				if( item.ToLower().StartsWith( e.KeyChar.ToString() ) )
+				// Both the item name and the typed character are lowercased. The first item that
+				// starts with that character is selected.
+				if( item.ToLower().StartsWith( e.KeyChar.ToString().ToLower() ) )
 				{
 					comboBoxDatabases.SelectedIndex = i;
 					break;
@@ -533,8 +533,11 @@ namespace SqlBuddy.GUI
 		{
 			SessionSelector sessions	= new SessionSelector();
 			Content content				= Controller.ShowPadWindow(sessions, "Sessions", State.DockLeft);
-			content.ImageList			= _fileServices.AllIcons;
-			content.ImageIndex			= _fileServices.IndexOf("sql");
+			if( content != null )
+			{
+				content.ImageList		= _fileServices.AllIcons;
+				content.ImageIndex		= _fileServices.IndexOf("sql");
+			}
 		}
 
 		#endregion
@@ -607,7 +610,9 @@ namespace SqlBuddy.GUI
 		/// </summary>
 		public void RefreshContent()
 		{
-			// This relies on ShowDatabseExplorer having run first and stored the explorer content.
+			// Until ShowDatabseExplorer has stored the explorer content there is nothing to refresh.
+			if( _dbExplorerContent == null )
+				return;
 			DatabaseExplorerPanel p		= (DatabaseExplorerPanel)_dbExplorerContent.Control;	
 			p.RefreshData();
 		}

@@ -10,6 +10,7 @@ namespace SQLDMO
 	{
 		bool LoginSecure { get; set; }
 		void Connect(object ServerName, object Login, object Password);
+		void DisConnect();
 		Databases Databases { get; }
 		Registry Registry { get; }
 	}
@@ -42,6 +43,12 @@ namespace SQLDMO
 				conn.Open();
 			}
 			_connectionString = builder.ConnectionString;
+		}
+
+		/// <summary>Forgets the login; the object can be connected again.</summary>
+		public void DisConnect()
+		{
+			_connectionString = null;
 		}
 
 		public Databases Databases

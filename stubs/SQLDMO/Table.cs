@@ -1,5 +1,6 @@
 // Stand-in for SQL-DMO's Tables collection, Table object and its Columns: built from sp_tables, sp_columns and
-// sp_pkeys run in the table's database; Script returns (and writes to its file argument) CREATE or DROP text.
+// sp_pkeys run in the table's database (a column knows whether it is in the primary key); Script returns (and
+// writes to its file argument) CREATE or DROP text.
 using System;
 using System.Collections;
 using System.Data;
@@ -68,7 +69,7 @@ namespace SQLDMO
 
 		public Columns Columns
 		{
-			get { return new Columns(Dmo.Call(_connectionString, "sp_columns", "@table_name", _name)); }
+			get { return new Columns(Dmo.Call(_connectionString, "sp_columns", "@table_name", _name), Dmo.Call(_connectionString, "sp_pkeys", "@table_name", _name)); }
 		}
 
 		/// <summary>CREATE TABLE (with its primary key) or DROP TABLE text, each ending in GO.</summary>
@@ -118,12 +119,12 @@ namespace SQLDMO
 	{
 		private ArrayList _items = new ArrayList();
 
-		internal Columns(DataTable rows)
+		internal Columns(DataTable rows, DataTable pkeys)
 		{
 			rows.DefaultView.Sort = "ORDINAL_POSITION";
 			foreach (DataRowView row in rows.DefaultView)
 			{
-				_items.Add(new Column(row.Row));
+				_items.Add(new Column(row.Row, pkeys.Select("COLUMN_NAME = '" + ((string) row["COLUMN_NAME"]).Replace("'", "''") + "'").Length > 0));
 			}
 		}
 
@@ -137,10 +138,17 @@ namespace SQLDMO
 	public class Column
 	{
 		private DataRow _row;
+		private bool _inPrimaryKey;
 
-		internal Column(DataRow row)
+		internal Column(DataRow row, bool inPrimaryKey)
 		{
 			_row = row;
+			_inPrimaryKey = inPrimaryKey;
+		}
+
+		public bool InPrimaryKey
+		{
+			get { return _inPrimaryKey; }
 		}
 
 		public string Name
@@ -175,12 +183,12 @@ namespace SQLDMO
 			get { return Convert.ToInt32(_row["NULLABLE"]) != 0; }
 		}
 
-		internal int NumericPrecision
+		public int NumericPrecision
 		{
 			get { return Convert.ToInt32(_row["PRECISION"]); }
 		}
 
-		internal object NumericScale
+		public object NumericScale
 		{
 			get { return _row["SCALE"]; }
 		}

@@ -14,7 +14,7 @@ namespace SqlBuddy.Tests
 		static EngineTests()
 		{
 			Sql(null, "CREATE DATABASE IF NOT EXISTS sbtest_engine2");
-			Sql(Db, "CREATE TABLE IF NOT EXISTS t1 (id INT, name VARCHAR(20))");
+			Sql(Db, "CREATE TABLE IF NOT EXISTS t1 (id INT, name VARCHAR(20))", "DELETE FROM t1 WHERE id = 99");
 		}
 
 		static Session LogIn()
@@ -28,13 +28,13 @@ namespace SqlBuddy.Tests
 		/// <summary>
 		/// Executes through the toolbar's command and waits for the session to report the run.
 		/// </summary>
-		static ExecutionResults Run(Session s, string sql)
+		static ExecutionResults Run(Session s, string sql, bool parseOnly = false)
 		{
 			ManualResetEvent done = new ManualResetEvent(false);
 			NotificationHandler h = delegate { done.Set(); };
 			s.OnExecuteSql += h;
 			s.ActiveStatement.Sql = sql;
-			new ExecuteSql(s, false).Run();
+			new ExecuteSql(s, parseOnly).Run();
 			Assert.True(done.WaitOne(20000), "no completion");
 			s.OnExecuteSql -= h;
 			return s.ActiveStatement.LastResults;
@@ -79,10 +79,15 @@ namespace SqlBuddy.Tests
 		public void SwitchedDatabaseCarriesIntoANewSession()
 		{
 			Session s = LogIn();
-			int changes = 0;
+			int changes = 0, engineChanges = 0;
 			s.OnDatabaseChanged += delegate { changes++; };
+			// A listener that comes after the session was made hears its changes too.
+			NotificationHandler h = delegate { engineChanges++; };
+			Engine.Instance.OnEngineChanged += h;
 			s.DatabaseName = "sbtest_engine2";
+			Engine.Instance.OnEngineChanged -= h;
 			Assert.Equal(1, changes);
+			Assert.Equal(1, engineChanges);
 			Session copy = Engine.Instance.NewSession(s);
 			Assert.NotSame(s, copy);
 			Assert.Equal("sbtest_engine2", copy.DatabaseName);
@@ -97,6 +102,10 @@ namespace SqlBuddy.Tests
 			Assert.Equal(2, r.Data.Tables.Count);
 			Assert.Equal("b", r.Data.Tables[1].Columns[0].ColumnName);
 			Assert.Same(r.Data.Tables[0], Engine.Instance.ActiveDataTable);
+			// Parse-only runs none of the statement, and the editor's text stays as typed.
+			Run(s, "INSERT INTO t1 VALUES (99, 'parsed')", true);
+			Assert.Equal("INSERT INTO t1 VALUES (99, 'parsed')", s.ActiveStatement.Sql);
+			Assert.Equal(0L, Convert.ToInt64(Run(s, "SELECT COUNT(*) FROM t1 WHERE id = 99").Data.Tables[0].Rows[0][0]));
 		}
 
 		[Fact]
@@ -142,8 +151,12 @@ namespace SqlBuddy.Tests
 			Assert.Equal(file, Engine.Instance.AppSettings.RecentStatementFiles[0]);
 			s.ActiveStatement.Sql = "SELECT 2";
 			Assert.True(s.ActiveStatement.RequiresSave);
+			s.ActiveStatement.LibraryHeader.Keywords = "k & <j>";
+			header = header.Replace("<keywords>k<", "<keywords>k &amp; &lt;j&gt;<");
 			new SaveStatmentToFile().Run();
 			Assert.Equal(header + "SELECT 2", File.ReadAllText(file));
+			s.ActiveStatement.Load(file);
+			Assert.Equal("k & <j>", s.ActiveStatement.LibraryHeader.Keywords);
 			Assert.False(s.ActiveStatement.RequiresSave);
 			s.ActiveStatement.Sql = "SELECT 3";
 			WhenMessage(f => Click(f, "Yes"));

@@ -83,6 +83,22 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
+		public void RefreshBeforeTheExplorerWasShownDoesNothing()
+		{
+			System.Reflection.FieldInfo explorer = typeof(MainForm).GetField("_dbExplorerContent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			object shown = explorer.GetValue(MainForm.Instance);
+			explorer.SetValue(MainForm.Instance, null);
+			try
+			{
+				MainForm.Instance.RefreshContent();
+			}
+			finally
+			{
+				explorer.SetValue(MainForm.Instance, shown);
+			}
+		}
+
+		[Fact]
 		public void NotePadOpensAsAPadWithATextBoxForNotes()
 		{
 			MenuControl menu = MainForm.Instance.Controls.OfType<MenuControl>().Single();

@@ -23,7 +23,7 @@ namespace SqlBuddy.Tests
 		{
 			Sql(Db, "DROP VIEW IF EXISTS parent_names", "DROP TABLE IF EXISTS child", "DROP TABLE IF EXISTS parent",
 				"DROP PROCEDURE IF EXISTS count_children", "DROP FUNCTION IF EXISTS twice",
-				"CREATE TABLE parent (id INT NOT NULL AUTO_INCREMENT PRIMARY KEY, name VARCHAR(50) NOT NULL, total INT AS (id * 2))",
+				"CREATE TABLE parent (id INT NOT NULL AUTO_INCREMENT PRIMARY KEY, name VARCHAR(50) NOT NULL DEFAULT 'anon', total INT AS (id * 2))",
 				"CREATE TABLE child (id INT NOT NULL PRIMARY KEY, parent_id INT NULL, note NVARCHAR(20), FOREIGN KEY (parent_id) REFERENCES parent (id))",
 				"CREATE VIEW parent_names AS SELECT name FROM parent",
 				"CREATE PROCEDURE count_children(IN pid INT, OUT n INT) SELECT COUNT(*) INTO n FROM child WHERE parent_id = pid AND 'CREATE' <> ''",
@@ -98,9 +98,21 @@ namespace SqlBuddy.Tests
 			Assert.Equal("select top 50 * from [parent]", table.Sql);
 			Wait(() => table.LastResults.Errors.Count > 0);
 
+			// The procedure opens in the database it is listed under, whatever the session's.
+			Engine.Instance.ActiveSession = session;
+			session.DatabaseName = "mysql";
 			Expand(Db + @"\Procedures\count_children");
 			doubleClick.Invoke(explorer, new object[] { tree, EventArgs.Empty });
 			Assert.Equal("count_children", Engine.Instance.ActiveStatement.Sql);
+			Assert.Equal(Db, Engine.Instance.ActiveSession.DatabaseName);
+		}
+
+		[Fact]
+		public void DroppingAFolderNodeStartsNoTransfer()
+		{
+			TreeNode tables = Expand(Db + @"\Tables");
+			typeof(DatabaseExplorerPanel).GetMethod("treeView1_DragDrop", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(explorer, new object[] { tree, new DragEventArgs(new DataObject(tables), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
 		}
 
 		[Fact]
@@ -109,19 +121,23 @@ namespace SqlBuddy.Tests
 			Directory.SetCurrentDirectory(Path.GetTempPath());
 			session.DatabaseName = "mysql";
 			string failure = null;
+			// Mono here can't hand the report to a viewer: the command says so (the menu's own failure box
+			// would be captioned "Schema Report") and puts the cursor back.
 			WhenMessage(f => { failure = f.Text; f.Close(); });
 			Cmd(MenuBuilder.GetDbExplorerDbPopup(Db).MenuCommands, "Schema Report").PerformClick();
-			Assert.Null(failure);
+			Assert.NotEqual("Schema Report", failure);
+			Assert.Equal(Cursors.Default, MainForm.Instance.Cursor);
 			Assert.Equal("mysql", session.DatabaseName);
 			string report = File.ReadAllText("schemareporttmp.html");
 			Assert.Contains("<td><b>id</b></td><td>int</td><td>4</td><td>", report);
-			Assert.Contains("<td>note</td><td>varchar</td><td>20</td><td>True</td>", report);
+			Assert.Contains("<td>name</td><td>varchar</td><td>50</td><td>('anon')</td><td>False</td>", report);
 		}
 
 		[Fact]
 		public void TableReportCardListsColumns()
 		{
 			Directory.SetCurrentDirectory(Path.GetTempPath());
+			WhenMessage(f => f.Close());
 			new ShowTableReportCard(session.Database, Table("parent")).Run();
 			Assert.Contains("<b>name:</b> varchar(50)", File.ReadAllText("parent_report.html"));
 		}

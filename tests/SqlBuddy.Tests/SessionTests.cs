@@ -164,14 +164,31 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
+		public void HelperScopeFollowsTheLastWholeKeywordBeforeTheCaret()
+		{
+			ImmediateScoper scoper = new ImmediateScoper();
+			scoper.Sql = "select * from album where username";
+			scoper.CaretPosition = scoper.Sql.Length;
+			Assert.Contains(ImmediateScoper.SqlObjectCategories.Columns, scoper.CategoriesInScope.Cast<object>());
+			// Text deleted below the caret: the scope comes from what is left.
+			scoper.Sql = "use ";
+			Assert.Equal(new object[] { ImmediateScoper.SqlObjectCategories.Databases }, scoper.CategoriesInScope.ToArray());
+		}
+
+		[Fact]
 		public void ColumnListInsertsTheChosenColumn()
 		{
 			Type("select album.");
 			_w.ContextMenu.MenuItems[0].PerformClick();
 			ColumnSelectBox box = Open<ColumnSelectBox>();
 			TreeView list = Field<TreeView>(box, "properties");
+			MethodInfo doubleClick = box.GetType().GetMethod("OnListDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
+			// A double-click off the items inserts nothing.
+			list.SelectedNode = null;
+			doubleClick.Invoke(box, new object[] { null, null });
+			Assert.Equal("select album.", _s.ActiveStatement.Sql);
 			list.SelectedNode = list.Nodes[1];
-			box.GetType().GetMethod("OnListDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { null, null });
+			doubleClick.Invoke(box, new object[] { null, null });
 			Assert.Equal("select album.title", _s.ActiveStatement.Sql);
 		}
 

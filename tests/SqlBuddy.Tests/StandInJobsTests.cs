@@ -23,11 +23,17 @@ namespace SqlBuddy.Tests
 		public void GenerateScriptPutsATablesCreateAndAnInsertProcedureIntoNewSessions()
 		{
 			Session session = LogIn(Db);
+			File.Delete(Path.Combine(Temp, "drives", "c", "orders.sql"));
 			new DatabaseServices.GenerateScript(DatabaseServices.ScriptType.CREATE, DatabaseServices.ObjectType.Table, "orders", Db, false).Run();
 			string create = Engine.Instance.ActiveSession.ActiveStatement.Sql;
 			Engine.Instance.ActiveSession = session;
 			new DatabaseServices.GenerateScript(DatabaseServices.ScriptType.INSERT, DatabaseServices.ObjectType.StoredProc, "orders", Db, false).Run();
 			string insert = Engine.Instance.ActiveSession.ActiveStatement.Sql;
+			Engine.Instance.ActiveSession = session;
+			new DatabaseServices.GenerateScript(DatabaseServices.ScriptType.UPDATE, DatabaseServices.ObjectType.StoredProc, "orders", Db, false).Run();
+			Assert.EndsWith("item = @item" + Environment.NewLine + "WHERE id = @id" + Environment.NewLine + "GO", Engine.Instance.ActiveSession.ActiveStatement.Sql);
+			// Scripts go only to the session or the chosen file, none to the drive's root.
+			Assert.False(File.Exists(Path.Combine(Temp, "drives", "c", "orders.sql")));
 			Assert.Contains("CREATE TABLE [orders]", create);
 			Assert.Contains("[item] varchar (40) NULL", create);
 			Assert.Contains("PRIMARY KEY ([id])", create);
@@ -55,8 +61,8 @@ namespace SqlBuddy.Tests
 		[Fact]
 		public void CheckOutCheckInAndGetLatestMoveTheFileBetweenSourceSafeAndTheLocalFolder()
 		{
-			string vss = Path.Combine(Temp, "vss"), item = Path.Combine(vss, "Rook", "Web.config");
-			string local = Path.Combine(Temp, "drives", "c", "temp", "Web.config");
+			string vss = Path.Combine(Temp, "vss"), item = Path.Combine(vss, "Rook", "App.config");
+			string local = Path.Combine(Temp, "drives", "c", "temp", "App.config");
 			Directory.CreateDirectory(Path.GetDirectoryName(item));
 			File.WriteAllText(Path.Combine(vss, "srcsafe.ini"), "");
 			File.WriteAllText(Path.Combine(vss, "users.txt"), "tester\n");
@@ -67,13 +73,13 @@ namespace SqlBuddy.Tests
 			Engine.Instance.AppSettings.SSINIFILE = Path.Combine(vss, "srcsafe.ini");
 			Engine.Instance.AppSettings.SOURCECONTROLLOGIN = "tester";
 
-			new CheckOutFile("").Run();
+			new CheckOutFile("$/Rook/App.config").Run();
 			Assert.Equal("v1", File.ReadAllText(local));
 			File.WriteAllText(local, "v2");
-			new CheckInFile("").Run();
+			new CheckInFile("$/Rook/App.config").Run();
 			Assert.Equal("v2", File.ReadAllText(item));
 			File.WriteAllText(item, "v3");
-			new GetLatest("").Run();
+			new GetLatest("$/Rook/App.config").Run();
 			Assert.Equal("v3", File.ReadAllText(local));
 		}
 

@@ -11,7 +11,6 @@ namespace SqlBuddy.App.Commands
         public CheckInFile(string fileName) 
         {
             _fileName = fileName;
-            _fileName = "$/Rook/Web.config";
         }
         /// <summary>
         /// Acts only when the source control type is exactly "Source Safe"; any other value makes

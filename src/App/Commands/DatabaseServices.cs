@@ -23,6 +23,7 @@ namespace SqlBuddy.App.Commands
         public class TransferDB : Command
         {
             private SQLDMO.Database _database;
+            private string _targetDatabase = "tempdb";
 
             #region Command Members
 
@@ -47,8 +48,8 @@ namespace SqlBuddy.App.Commands
 
             public TransferDB(string sourceDatabes, string targetDatabase)
             {
-                // targetDatabase is ignored; the destination is always the one set in Transfer.
                 if (Engine.Instance.ActiveSession != null) _database = Engine.Instance.ActiveSession.GetDatabase(sourceDatabes);
+                _targetDatabase = targetDatabase;
             }
 
 
@@ -74,10 +75,10 @@ namespace SqlBuddy.App.Commands
                     trans.CopyAllViews = true;
                     trans.CopyData = SQLDMO.SQLDMO_COPYDATA_TYPE.SQLDMOCopyData_Replace;
                     trans.CopySchema = true;
-                    // The copy goes to tempdb on the local server (".") over Windows
-                    // authentication. DropDestObjectsFirst and Replace make existing objects and
-                    // data there be overwritten.
-                    trans.DestDatabase = "tempdb";
+                    // The copy goes to the target database (tempdb unless one was given) on the
+                    // local server (".") over Windows authentication. DropDestObjectsFirst and
+                    // Replace make existing objects and data there be overwritten.
+                    trans.DestDatabase = _targetDatabase;
                     trans.DestServer = ".";
                     trans.DestUseTrustedConnection = true;
                     trans.DropDestObjectsFirst = true;
@@ -293,9 +294,8 @@ namespace SqlBuddy.App.Commands
                         cdb.DbSize = gui.DataSizeInitial;
                         cdb.DbFileGrowth = gui.DataGrowth;
                 
-                        // The logical log name is taken from the data file path plus "_log", not
-                        // from the database name.
-                        cdb.LogName = gui.DataFile + "_log";
+                        // The logical log name is the logical data file name plus "_log".
+                        cdb.LogName = gui.FileName + "_log";
                         cdb.LogPhysicalName = gui.LogFile;
                         cdb.LogSize = gui.LogInitialSize;
                         cdb.LogFileGrowth = gui.LogGrowth;
@@ -418,9 +418,8 @@ namespace SqlBuddy.App.Commands
 
             private string getDateString()
             {
-                // "hh" is the 12-hour clock, so backups taken twelve hours apart within a day get
-                // the same file name.
-                return System.DateTime.Now.ToString("dd-MM-yyyy-hh-mm");
+                // "HH" is the 24-hour clock, so backups taken twelve hours apart get different names.
+                return System.DateTime.Now.ToString("dd-MM-yyyy-HH-mm");
             }
         }
 
@@ -509,6 +508,8 @@ namespace SqlBuddy.App.Commands
         public class TransferTB : Command
         {
             private SQLDMO.Database _database;
+            private string _targetDatabase = "tempdb";
+            public string TableName;
 
             #region Command Members
 
@@ -529,6 +530,7 @@ namespace SqlBuddy.App.Commands
             public TransferTB(string sourceDatabes, string targetDatabase)
             {
                 if (Engine.Instance.ActiveSession != null) _database = Engine.Instance.ActiveSession.GetDatabase(sourceDatabes);
+                _targetDatabase = targetDatabase;
             }
 
 
@@ -545,9 +547,9 @@ namespace SqlBuddy.App.Commands
                 {
                     try
                     {
-                        // Only the table with this fixed name is transferred. All CopyAll flags
-                        // are off so nothing else goes with it.
-                        SQLDMO.Table tempTable = (SQLDMO.Table) _database.Tables.Item("album_descriptions", null);
+                        // Only the table named TableName is transferred. All CopyAll flags are off
+                        // so nothing else goes with it.
+                        SQLDMO.Table tempTable = (SQLDMO.Table) _database.Tables.Item(TableName, null);
                         Transfer2Class trans = new Transfer2Class();
                         trans.AddObjectByName(tempTable.Name, tempTable.TypeOf, tempTable.Owner);
                         trans.CopyAllDefaults = false;
@@ -560,7 +562,7 @@ namespace SqlBuddy.App.Commands
                         trans.CopyAllViews = false;
                         trans.CopyData = SQLDMO.SQLDMO_COPYDATA_TYPE.SQLDMOCopyData_Replace;
                         trans.CopySchema = true;
-                        trans.DestDatabase = "tempdb";
+                        trans.DestDatabase = _targetDatabase;
                         trans.DestServer = ".";
                         trans.DestUseTrustedConnection = true;
                         trans.DropDestObjectsFirst = true;
@@ -571,9 +573,7 @@ namespace SqlBuddy.App.Commands
                     }
                     catch (Exception e)
                     {
-                        // Errors are caught and their message kept in a local only, so a failed
-                        // transfer is silent to the user.
-                        string s = e.Message;
+                        MessageBox.Show("There were errors transferring the table: " + e.Message);
                     }
                 }
                 else
@@ -738,12 +738,12 @@ namespace SqlBuddy.App.Commands
                         switch (scriptTypeToGen)
                         {
                             case DatabaseServices.ScriptType.CREATE:
-                                // Script's file argument points at a path made from the table name
-                                // under c:\; the returned text is what gets shown or saved here.
-                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, @"c:\" + tableName + ".sql", "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                // No file is given to Script; the returned text is what gets shown or
+                                // saved here.
+                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                 break;
                             case DatabaseServices.ScriptType.DROP:
-                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, @"c:\" + tableName + ".sql", "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                 break;
                         }
                     }
@@ -757,16 +757,16 @@ namespace SqlBuddy.App.Commands
                             switch (scriptTypeToGen)
                             {
                                 case DatabaseServices.ScriptType.CREATE:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, @"c:\" + tableName + ".sql", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                     break;
                                 case DatabaseServices.ScriptType.DROP:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, @"c:\" + tableName + ".sql", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                     break;
                                 case DatabaseServices.ScriptType.ALTER:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, @"c:\" + tableName + ".sql", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
-                                    // Plain text replacement of every "CREATE" in the script,
-                                    // including any inside the procedure body or comments.
-                                    scriptContent = scriptContent.Replace("CREATE", "ALTER");
+                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    // Only the first "CREATE", the procedure's own, becomes "ALTER";
+                                    // one inside the procedure body stays.
+                                    scriptContent = new System.Text.RegularExpressions.Regex("CREATE").Replace(scriptContent, "ALTER", 1);
                                     break;
                             }
                         }
@@ -792,8 +792,8 @@ namespace SqlBuddy.App.Commands
                                     strPart2.Append(System.Environment.NewLine);
                                     break;
                                 case DatabaseServices.ScriptType.UPDATE:
-                                    // The UPDATE body has no WHERE clause, so it sets every column
-                                    // on every row of the table.
+                                    // The UPDATE body sets every column of the row whose primary
+                                    // key columns (collected in strPart2) equal their parameters.
                                     strPart1.AppendFormat("UPDATE [{0}]", tableName);
                                     strPart1.Append(System.Environment.NewLine);
                                     strPart1.Append("SET");
@@ -806,11 +806,15 @@ namespace SqlBuddy.App.Commands
                                 // name and type.
                                 strSpInititator.AppendFormat("    @{0} {1}", tableColumn.Name, tableColumn.Datatype);
                                 // Only these types get a length suffix, e.g. varchar of length 50
-                                // becomes "@Name varchar(50)". Every other type is declared
-                                // without a size.
+                                // becomes "@Name varchar(50)", and decimal and numeric their
+                                // precision and scale. Every other type is declared without a size.
                                 if (tableColumn.Datatype == "binary" || tableColumn.Datatype == "char" || tableColumn.Datatype == "nchar" || tableColumn.Datatype == "nvarchar" || tableColumn.Datatype == "varbinary" || tableColumn.Datatype == "varchar")
                                 {
                                     strSpInititator.AppendFormat("({0})", tableColumn.Length);
+                                }
+                                else if (tableColumn.Datatype == "decimal" || tableColumn.Datatype == "numeric")
+                                {
+                                    strSpInititator.AppendFormat("({0},{1})", tableColumn.NumericPrecision, tableColumn.NumericScale);
                                 }
                                 strSpInititator.Append(",");
                                 strSpInititator.Append(System.Environment.NewLine);
@@ -825,6 +829,10 @@ namespace SqlBuddy.App.Commands
                                     case DatabaseServices.ScriptType.UPDATE:
                                         strPart1.AppendFormat("    {0} = @{0},", tableColumn.Name);
                                         strPart1.Append(System.Environment.NewLine);
+                                        if (tableColumn.InPrimaryKey)
+                                        {
+                                            strPart2.AppendFormat(strPart2.Length == 0 ? "WHERE {0} = @{0}" : " AND {0} = @{0}", tableColumn.Name);
+                                        }
                                         break;
                                 }
                             }
@@ -844,6 +852,11 @@ namespace SqlBuddy.App.Commands
                                 strSpScript.Append(System.Environment.NewLine);
                                 strSpScript.Append(strPart2.Remove(strPart2.Length - 1 - System.Environment.NewLine.Length, 1 + System.Environment.NewLine.Length));
                                 strSpScript.Append(")");
+                            }
+                            else if (strPart2.Length > 0)
+                            {
+                                strSpScript.Append(System.Environment.NewLine);
+                                strSpScript.Append(strPart2);
                             }
                             strSpScript.Append(System.Environment.NewLine);
                             strSpScript.Append("GO");

@@ -27,8 +27,7 @@ namespace SqlBuddy.App.Commands
 
             if (_session != null)
             {
-                // _parseOnly isn't passed on, so parse-only requests execute like normal runs.
-                new CustomParamExecuteSqlStrategy(_session).Execute();
+                new CustomParamExecuteSqlStrategy(_session, _parseOnly).Execute();
                 return;
             }
             MessageBox.Show("There is no statement to execute!");
@@ -88,9 +87,11 @@ namespace SqlBuddy.App.Commands
     {
         private Statement _run;
         private UserParamSubstitutor _subber;
+        private bool _parseOnly;
 
-        public CustomParamExecuteSqlStrategy(Session session) : base(session)
+        public CustomParamExecuteSqlStrategy(Session session, bool parseOnly) : base(session)
         {
+            _parseOnly = parseOnly;
         }
 
         public override void Execute()
@@ -108,6 +109,11 @@ namespace SqlBuddy.App.Commands
                     subber.SubstituteParameter(i, values[i]);
                 }
                 _session.ActiveStatement.Sql = subber.Sql;
+            }
+            if (_parseOnly)
+            {
+                // SQL Server only checks the batch's syntax and runs none of it.
+                _session.ActiveStatement.Sql = "SET PARSEONLY ON\n" + _session.ActiveStatement.Sql + "\nSET PARSEONLY OFF";
             }
             if (_session.State != Session.SessionState.Running)
             {

@@ -70,7 +70,7 @@ namespace SqlBuddy.App.Commands
 					{
 						Column col = ( Column ) obj;
 						report += "<tr>";
-						report += "<td>" + (col.InPrimaryKey ? "<b>" + col.Name + "</b>" : col.Name) + "</td><td>" + col.TypeName + "</td><td>" + col.Width  + "</td><td>" + col.AllowNulls.ToString() + "</td>";
+						report += "<td>" + (col.InPrimaryKey ? "<b>" + col.Name + "</b>" : col.Name) + "</td><td>" + col.TypeName + "</td><td>" + col.Width  + "</td><td>" + col.DefaultValue + "</td><td>" + col.AllowNulls.ToString() + "</td>";
 						report += "</tr>";
 					}
 					report += "</table></div><br>";
@@ -138,8 +138,10 @@ namespace SqlBuddy.App.Commands
 				Process.Start("schemareporttmp.html");
 				MainForm.Instance.Cursor = Cursors.Default;
 			}
-			catch ( System.Exception )
+			catch ( System.Exception e )
 			{
+				MainForm.Instance.Cursor = Cursors.Default;
+				MessageBox.Show("There were errors showing the schema report: " + e.Message);
 			}
 
 

@@ -11,7 +11,6 @@ namespace SqlBuddy.App.Commands
         public GetLatest(string fileName) 
         {
             _fileName = fileName;
-            _fileName = "$/Rook/Web.config";
         }
         /// <summary>
         /// Acts only when the source control type is exactly "Source Safe"; otherwise it does

@@ -25,13 +25,13 @@ namespace SqlBuddy.App.Commands
 			// An empty name means the dialog was cancelled.
 			if (fileName != "")
 			{
-				// The writer is not closed if conversion throws, leaving the file open.
-				StreamWriter writer = new StreamWriter(fileName);
+				// The writer is closed even if conversion throws.
+				using (StreamWriter writer = new StreamWriter(fileName))
+				{
+					HtmlDataSetConverter conv = new HtmlDataSetConverter();
 
-				HtmlDataSetConverter conv = new HtmlDataSetConverter();
-
-				writer.Write(conv.Convert(Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable));
-				writer.Close();
+					writer.Write(conv.Convert(Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable));
+				}
 			}
 		}
 		public override bool IsAvailable

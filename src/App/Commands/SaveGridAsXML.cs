@@ -22,15 +22,15 @@ namespace SqlBuddy.App.Commands
 			string fileName = GetFileNameFromUser();
 			if (fileName != "")
 			{
-				StreamWriter writer = new StreamWriter(fileName);
-				
-				DataSet data = new DataSet();
-				DataTable table = Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable;
+				using (StreamWriter writer = new StreamWriter(fileName))
+				{
+					DataSet data = new DataSet();
+					DataTable table = Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable;
 
-				// We MUST copy this, otherwise weirds things happen!
-				data.Tables.Add(table.Copy());
-				writer.Write(data.GetXml());
-				writer.Close();
+					// We MUST copy this, otherwise weirds things happen!
+					data.Tables.Add(table.Copy());
+					writer.Write(data.GetXml());
+				}
 			}
 		}
 		public override bool IsAvailable

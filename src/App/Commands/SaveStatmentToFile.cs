@@ -71,8 +71,8 @@ namespace SqlBuddy.App.Commands
 			
 			if (Engine.Instance.ActiveSession.ActiveStatement.SourceFile != "")
 			{
-				// The initial directory is set to the full file path here, not its folder.
-				dlg.InitialDirectory = Engine.Instance.ActiveSession.ActiveStatement.SourceFile;
+				// The dialog opens in the folder of the statement's file.
+				dlg.InitialDirectory = Path.GetDirectoryName(Engine.Instance.ActiveSession.ActiveStatement.SourceFile);
 			}
 			else
 			{

@@ -45,9 +45,9 @@ namespace SqlBuddy.App.Commands
 				// Opens the file with the shell's .html handler.
 				Process.Start(name);
 			}
-			catch(System.Exception )
+			catch(System.Exception e)
 			{
-				
+				MessageBox.Show("There were errors showing the report card: " + e.Message);
 			}
 		}
 

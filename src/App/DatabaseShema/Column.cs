@@ -40,6 +40,7 @@ namespace SqlBuddy.App.DatabaseShema
 		public string DataType = "?";
 		public int Length = -1;
 		public bool AllowNulls = false;
+		public string DefaultValue = "";
 		public bool InPrimaryKey = false;
 		public bool InForeignKey = false;
 		public bool IsAutoIncrement = false;

@@ -140,6 +140,7 @@ namespace SqlBuddy.App.DatabaseShema
 				col.DataType = typeName;
 				col.Length = length;
 				col.AllowNulls = Number(row["NULLABLE"]) == 1;
+				col.DefaultValue = Text(row["COLUMN_DEF"]);
 				col.IsAutoIncrement = identity;
 				col.InPrimaryKey = pkeys.ContainsKey(name);
 				col.InForeignKey = fkeys.ContainsKey(name);
@@ -152,7 +153,7 @@ namespace SqlBuddy.App.DatabaseShema
 				col.AddProperty("Precision", precision.ToString());
 				col.AddProperty("Scale", Text(row["SCALE"]));
 				col.AddProperty("Allow Nulls", col.AllowNulls.ToString());
-				col.AddProperty("Default", Text(row["COLUMN_DEF"]));
+				col.AddProperty("Default", col.DefaultValue);
 				col.AddProperty("Identity", identity.ToString());
 				col.AddProperty("Primary Key", col.InPrimaryKey ? (string)pkeys[name] : "");
 				col.AddProperty("References", col.InForeignKey ? (string)fkeys[name] : "");

@@ -65,6 +65,13 @@ namespace SqlBuddy.GUI.NavigationPanel
 		/// </summary>
 		public void RefreshDataIfNecessary()
 		{
+			// With no session left, RefreshData empties the tree, and the next session fills it.
+			if(Engine.Instance.ActiveSession == null)
+			{
+				lastServerNameForSession = "";
+				RefreshData();
+				return;
+			}
 			if(lastServerNameForSession != Engine.Instance.ActiveSession.ServerName)
 			{
 				RefreshData();
@@ -516,12 +523,13 @@ namespace SqlBuddy.GUI.NavigationPanel
 				node = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
 			}
 
-			// A node dropped with no grandparent is a server, database or folder node and starts
-			// no transfer.
-			if(node.Parent == null || node.Parent.Parent == null)
+			// Only a table node starts a transfer, of that table from its database (the node's
+			// grandparent); a server, database, folder or column node starts none.
+			if(node.Parent == null || node.Parent.Parent == null || !(node.Tag is Table))
 				return;
 
 			TransferTB cmd = new TransferTB(node.Parent.Parent.Text);
+			cmd.TableName = node.Text;
 			cmd.Run();
 		}
 
@@ -685,7 +693,7 @@ namespace SqlBuddy.GUI.NavigationPanel
 			}
 			else if(tv.SelectedNode.Parent.Text == "Procedures")
 			{
-				OpenSP cmd = new OpenSP(tv.SelectedNode.Text, Engine.Instance.ActiveSession.DatabaseName);
+				OpenSP cmd = new OpenSP(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text);
 				cmd.Run();
 			}
 		}

@@ -366,7 +366,10 @@ namespace SqlBuddy.GUI.Selector
 
 		private void itemList_DoubleClick(object sender, System.EventArgs e)
 		{
-			UserMadeFinalSelection();
+			if (UserMadeFinalSelection != null)
+			{
+				UserMadeFinalSelection();
+			}
 		}
 
 		/// <summary>
@@ -439,10 +442,13 @@ namespace SqlBuddy.GUI.Selector
 
 		/// <summary>
 		/// Selects the first match and confirms only when exactly one row matches. With no match
-		/// row 0 is selected. On an empty list Items[0] throws ArgumentOutOfRangeException.
+		/// row 0 is selected. An empty list is left as it is.
 		/// </summary>
 		public void JumpToAndConfirm(string jumpString)
 		{
+			if (itemList.Items.Count == 0)
+				return;
+
 			int index = 0;
 			int foundItem = 0;
 			int matchCount = 0;
@@ -511,11 +517,12 @@ namespace SqlBuddy.GUI.Selector
 		}
 
 		HelperList _myList;
+		ToolTip _tool = new ToolTip();
 
 		private void itemList_MouseHover(object sender, System.EventArgs e)
 		{
 			int index = -1;
-		    System.Windows.Forms.ToolTip tool = new ToolTip();
+		    System.Windows.Forms.ToolTip tool = _tool;
 			
 			if (index > -1)
 			{

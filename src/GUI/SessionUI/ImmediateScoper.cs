@@ -83,10 +83,9 @@ namespace SqlBuddy.GUI.SessionUI
 		private string sql ="";
 
 		/// <summary>
-		/// Setting Sql to a string shorter than caretPosition makes Substring throw, so the caller
-		/// sets Sql before CaretPosition.
+		/// The text before the caret; all of it when the caret lies past the end of a shorter Sql.
 		/// </summary>
-		private string TextInScope{get{return sql.Substring(0,caretPosition);}}
+		private string TextInScope{get{return sql.Substring(0,Math.Min(caretPosition,sql.Length));}}
 
 		/// <summary>
 		/// Takes the identifier before the caret together with any trailing spaces; "dbo.Orders."
@@ -98,9 +97,8 @@ namespace SqlBuddy.GUI.SessionUI
 		{
 			get
 			{
-				// Only a leading word boundary is required, so "settings" also counts as SET. The
-				// last match wins.
-				MatchCollection matches = Regex.Matches(TextInScope,@"\buse|\bfrom|\bselect|\bwhere|\bon|\bby|\bjoin|\binto|\bset|\bupdate|\bexec",RegexOptions.IgnoreCase);
+				// Only whole words count, so "settings" is not SET. The last match wins.
+				MatchCollection matches = Regex.Matches(TextInScope,@"\b(use|from|select|where|on|by|join|into|set|update|exec)\b",RegexOptions.IgnoreCase);
 				if (matches.Count > 0)
 					return matches[matches.Count-1].Value;
 				else

@@ -7,8 +7,7 @@ namespace SqlBuddy.GUI.SessionUI
 	public class ObjectFinder
 	{
 		/// <summary>
-		/// The names are joined with "|" unescaped, so regex characters in a name change the
-		/// pattern. Matching is case-sensitive, and only the first occurrence of each name is kept.
+		/// The names are escaped and joined with "|", so each matches as plain text. Matching is case-sensitive, and only the first occurrence of each name is kept.
 		/// </summary>
 		public static string[] Find(string sql,string[] objectNames)
 		{
@@ -16,7 +15,7 @@ namespace SqlBuddy.GUI.SessionUI
 
 			for (int i=0;i<objectNames.Length;i++)
 			{
-				patternMe+= objectNames[i];
+				patternMe+= Regex.Escape(objectNames[i]);
 				if (i!=objectNames.Length-1)
 				{
 					patternMe+="|";

@@ -85,6 +85,8 @@ namespace SqlBuddy.GUI.Util
 				#endregion
 			#endregion
 			}
+			gr.Dispose();
+			strFormat.Dispose();
 		}
 	}
 }

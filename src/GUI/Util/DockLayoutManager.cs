@@ -93,16 +93,19 @@ namespace SqlBuddy.GUI.Util
 			ItemAtPostion(position).Hide();
 			ItemAtPostion(position).Dock = DockStyle.None;
 
-			//maximize another panel to fill the empty space, provided the editor is not
-			//the item hidden
-			foreach (DockStyle d in items.Keys)
+			//maximize another panel to fill the empty space, provided the editor is
+			//hidden
+			if (!ItemAtPostion(DockStyle.Fill).Visible)
 			{
-				if (ItemAtPostion(d)==null)
-					return;
-				if (ItemAtPostion(d).Visible)
+				foreach (DockStyle d in items.Keys)
 				{
-					ItemAtPostion(d).Dock = DockStyle.Fill;
-					break;
+					if (ItemAtPostion(d)==null)
+						return;
+					if (ItemAtPostion(d).Visible)
+					{
+						ItemAtPostion(d).Dock = DockStyle.Fill;
+						break;
+					}
 				}
 			}
 			
