@@ -7,7 +7,8 @@ namespace SqlBuddy.GUI.SessionUI
 	public class ObjectFinder
 	{
 		/// <summary>
-		/// The names are escaped and joined with "|", so each matches as plain text. Matching is case-sensitive, and only the first occurrence of each name is kept.
+		/// The names are escaped and joined with "|", so each matches as plain text. Matching is
+		/// case-sensitive, and only the first occurrence of each name is kept.
 		/// </summary>
 		public static string[] Find(string sql,string[] objectNames)
 		{
