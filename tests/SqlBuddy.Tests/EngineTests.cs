@@ -4,7 +4,7 @@ using NotificationHandler = SqlBuddy.GUI.Selector.NotificationHandler;
 namespace SqlBuddy.Tests
 {
 	/// <summary>
-	/// The engine's jobs (issue 3) through the program's commands, Session and Engine, against the
+	/// The engine's jobs through the program's commands, Session and Engine, against the
 	/// stand-in on 127.0.0.1 (databases sbtest_engine and sbtest_engine2).
 	/// </summary>
 	public class EngineTests : UiTest

@@ -5,8 +5,8 @@ using SqlBuddy.GUI.Options;
 namespace SqlBuddy.Tests
 {
 	/// <summary>
-	/// Issue 8's screens driven as a user would, against the stand-in on 127.0.0.1 (database
-	/// sbtest_screens).
+	/// The profile screens, Options, About, the Files and Sessions pads and the database dialogs driven as a user
+	/// would, against the stand-in on 127.0.0.1 (database sbtest_screens).
 	/// </summary>
 	public class ScreensTests : UiTest
 	{

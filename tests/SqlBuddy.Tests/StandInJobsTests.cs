@@ -3,8 +3,8 @@ using SqlBuddy.GUI.NavigationPanel;
 namespace SqlBuddy.Tests
 {
 	/// <summary>
-	/// The jobs of issue 9 (SQL-DMO, SourceSafe, osql) through the program's commands, against the stand-in on
-	/// 127.0.0.1 (database sbtest_dmo), with Windows drive paths mapped below a temporary SQLBUDDY_DRIVES.
+	/// Scripting, source control and osql (SQL-DMO, SourceSafe, osql) through the program's commands, against the
+	/// stand-in on 127.0.0.1 (database sbtest_dmo), with Windows drive paths mapped below a temporary SQLBUDDY_DRIVES.
 	/// </summary>
 	public class StandInJobsTests : UiTest
 	{
