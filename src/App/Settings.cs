@@ -176,7 +176,7 @@ namespace SqlBuddy.App
 			}
 			set
 			{
-				SetValue(MAXIMISE_MAINWIN_ON_START, Convert.ToString((value == true ? "true" : "false")));
+				SetValue(MAXIMISE_MAINWIN_ON_START, value ? "true" : "false");
 			}
 		}
 
@@ -191,7 +191,7 @@ namespace SqlBuddy.App
 			}
 			set
 			{
-				SetValue(SHOW_SYNTAX_COLOURING, Convert.ToString((value == true ? "true" : "false")));
+				SetValue(SHOW_SYNTAX_COLOURING, value ? "true" : "false");
 			}
 		}
 
@@ -204,7 +204,7 @@ namespace SqlBuddy.App
 			}
 			set
 			{
-				SetValue(SHOW_DATABASE_EXPLORER, Convert.ToString((value == true ? "true" : "false")));
+				SetValue(SHOW_DATABASE_EXPLORER, value ? "true" : "false");
 			}
 		}
 
@@ -217,7 +217,7 @@ namespace SqlBuddy.App
 			}
 			set
 			{
-				SetValue(FORCE_SYNTAX_UPPERCASE, Convert.ToString((value == true ? "true" : "false")));
+				SetValue(FORCE_SYNTAX_UPPERCASE, value ? "true" : "false");
 			}
 		}
 
@@ -227,11 +227,11 @@ namespace SqlBuddy.App
 			get
 			{
 				// Like MaximiseMainWindowOnStartup, unset means false.
-				return Convert.ToBoolean(GetValue(MAXIMISE_SESSIONWIN_ON_START) == "true" ? true : false);
+				return GetValue(MAXIMISE_SESSIONWIN_ON_START) == "true";
 			}
 			set
 			{
-				SetValue(MAXIMISE_SESSIONWIN_ON_START, Convert.ToString((value == true ? "true" : "false")));
+				SetValue(MAXIMISE_SESSIONWIN_ON_START, value ? "true" : "false");
 			}
 		}
 		

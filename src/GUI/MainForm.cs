@@ -265,7 +265,7 @@ namespace SqlBuddy.GUI
 			// Session-related buttons need an active session that is not Running. They stay
 			// enabled in any other state, Idle included.
 			SetSessionRelevantControlState( Engine.Instance.ActiveSession != null && Engine.Instance.ActiveSession.State != SqlBuddy.App.Session.SessionState.Running );
-			SetNewSessionWindowButtonState( Engine.Instance.ActiveSession == null ? false : true );
+			SetNewSessionWindowButtonState( Engine.Instance.ActiveSession != null );
 			// Stop is enabled only while the session is Running, and Execute only while it is
 			// Idle. In any other state both are disabled.
 			EnableToolbarItem( "Stop Execution", Engine.Instance.ActiveSession != null && Engine.Instance.ActiveSession.State == SqlBuddy.App.Session.SessionState.Running );

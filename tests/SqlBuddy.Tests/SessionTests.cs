@@ -230,7 +230,7 @@ namespace SqlBuddy.Tests
 			new ShowLibraryHeaderForStatement().Run();
 			LibraryHeaderPropertiesForm f = Open<LibraryHeaderPropertiesForm>();
 			Field<TextBox>(f, "_keywords").Text = "albums";
-			((Button)f.AcceptButton).PerformClick();
+			f.AcceptButton.PerformClick();
 			Assert.Equal("albums", _s.ActiveStatement.LibraryHeader.Keywords);
 		}
 

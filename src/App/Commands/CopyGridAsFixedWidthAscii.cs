@@ -30,7 +30,7 @@ namespace SqlBuddy.App.Commands
             {
 
                 DataSetConverter converter = new AsciiDataSetConverter();
-                string ascii = (string)converter.Convert(Engine.Instance.ActiveDataTable);
+                string ascii = converter.Convert(Engine.Instance.ActiveDataTable);
                 // Passing true keeps the text on the clipboard after the application exits.
                 Clipboard.SetDataObject(ascii, true);
             }

@@ -56,9 +56,8 @@ namespace SqlBuddy.App.Commands
 				{
 					report += "<h3>" + t.Name + "</h3>";
 					report += "<table>";
-					foreach ( object obj in t.Properties )
+					foreach ( SchemaObjectProperty prop in t.Properties )
 					{
-						SchemaObjectProperty prop = ( SchemaObjectProperty ) obj;
 						report += "<tr><td><i>" + prop.Name + "</i></td><td>" + prop.Value + "</td></tr>";
 					}
 					report += "</table>\n\n";
@@ -66,9 +65,8 @@ namespace SqlBuddy.App.Commands
 					report += "</p><table cellspacing='0' cellpadding='4'>";
 					report += "<tr bgcolor='silver'><td>Name</td><td>Type</td><td>Length</td><td>Default</td><td>Allow Nulls</td></tr>";
 					// Primary key columns are shown in bold.
-					foreach ( object obj in t.Columns )
+					foreach ( Column col in t.Columns )
 					{
-						Column col = ( Column ) obj;
 						report += "<tr>";
 						report += "<td>" + (col.InPrimaryKey ? "<b>" + col.Name + "</b>" : col.Name) + "</td><td>" + col.TypeName + "</td><td>" + col.Width  + "</td><td>" + col.DefaultValue + "</td><td>" + col.AllowNulls.ToString() + "</td>";
 						report += "</tr>";
@@ -84,17 +82,15 @@ namespace SqlBuddy.App.Commands
 				{
 					report += "<h3>" + v.Name + "</h3>";
 					report += "<table>";
-					foreach ( object obj in v.Properties )
+					foreach ( SchemaObjectProperty prop in v.Properties )
 					{
-						SchemaObjectProperty prop = ( SchemaObjectProperty ) obj;
                         report += "<tr><td><i>" + prop.Name + "</i></td><td>" + prop.Value + "</td></tr>";
                     }
 					report += "</table>";
 					report += "</p>";
 					report += "<p><table>";
-					foreach ( object obj in v.Columns )
+					foreach ( Column col in v.Columns )
 					{
-						Column col = ( Column ) obj;
 						report += "<tr>";
 						report += "<td>" + (col.InPrimaryKey ? "<b>" + col.Name + "</b>" : col.Name) + "</td><td>" + col.TypeName + "</td><td>" + col.Width  + "</td><td>" + col.AllowNulls.ToString() + "</td>";
 						report += "</tr>";
@@ -110,16 +106,14 @@ namespace SqlBuddy.App.Commands
 				{
 					report += "<h3>" + sp.Name + "</h3>";
 					report += "<table>";
-					foreach ( object obj in sp.Properties )
+					foreach ( SchemaObjectProperty prop in sp.Properties )
 					{
-						SchemaObjectProperty prop = ( SchemaObjectProperty ) obj;
 						report += "<tr><td>" + prop.Name + "</td><td>" + prop.Value + "</td></tr>";
 					}
 					report += "</table>";
 					report += "<p><b>Parameters</b><table>";
-					foreach ( object obj in sp.Parameters )
+					foreach ( ProcParam param in sp.Parameters )
 					{
-						ProcParam param = ( ProcParam ) obj;
 						report += "<tr><td>" + param.Name + "</td></tr>";
 					}
 					report += "</table></p>";

@@ -67,7 +67,7 @@ namespace SqlBuddy.GUI.Util
 				DataGridColumnStyle		colStyle	= new DataGridTextBoxColumn();
 				colStyle.MappingName				= ((DataTable)inGrid.DataSource).Columns[nData].ColumnName;
 				colStyle.HeaderText					= ((DataTable)inGrid.DataSource).Columns[nData].ColumnName;
-				sizef								= gr.MeasureString ( colStyle.HeaderText.ToString() , inGrid.Font );
+				sizef								= gr.MeasureString ( colStyle.HeaderText , inGrid.Font );
 
 				#region adjust colomn to same width as header if the header width is greater than the column width
 				if ( sizef.Width > nColumnWidth ) 

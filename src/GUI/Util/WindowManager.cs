@@ -38,7 +38,7 @@ namespace SqlBuddy.GUI.Util
 
 		public void SetOuterControl(Control c)
 		{
-			dockingManager.OuterControl = (Control) c; 
+			dockingManager.OuterControl = c; 
 		} 
 
 		public void SwitchSessionWindow(Crownwood.Magic.Controls.TabPage current,bool forward)
