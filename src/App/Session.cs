@@ -380,8 +380,7 @@ namespace SqlBuddy.App
 				{
 					try
 					{
-						System.IO.FileInfo i = new System.IO.FileInfo(ActiveStatement.SourceFile);
-						name = i.Name;
+						name = new System.IO.FileInfo(ActiveStatement.SourceFile).Name;
 					}
 					catch (Exception)
 					{

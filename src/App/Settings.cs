@@ -255,8 +255,7 @@ namespace SqlBuddy.App
 			// AddRecentFile.
 			get
 			{
-				RecentFileListOrganiser r = new RecentFileListOrganiser(GetValue(RECENT_STATEMENT_FILES));
-				return r.FileList;
+				return new RecentFileListOrganiser(GetValue(RECENT_STATEMENT_FILES)).FileList;
 			}
 		}
 

@@ -613,8 +613,7 @@ namespace SqlBuddy.GUI
 			// Until ShowDatabseExplorer has stored the explorer content there is nothing to refresh.
 			if( _dbExplorerContent == null )
 				return;
-			DatabaseExplorerPanel p		= (DatabaseExplorerPanel)_dbExplorerContent.Control;	
-			p.RefreshData();
+			((DatabaseExplorerPanel)_dbExplorerContent.Control).RefreshData();
 		}
 		#endregion
 

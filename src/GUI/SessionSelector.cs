@@ -73,8 +73,7 @@ namespace SqlBuddy.GUI
 				return;
 			}
 			Engine.Instance.ActiveSession = s;
-			Control window = FindWindow(s);
-			for (Control c = window; c != null; c = c.Parent)
+			for (Control c = FindWindow(s); c != null; c = c.Parent)
 			{
 				if (c is TabPage && c.Parent is TabControl)
 				{

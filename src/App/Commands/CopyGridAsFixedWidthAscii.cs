@@ -29,8 +29,7 @@ namespace SqlBuddy.App.Commands
             if (Engine.Instance.ActiveDataTable != null)
             {
 
-                DataSetConverter converter = new AsciiDataSetConverter();
-                string ascii = converter.Convert(Engine.Instance.ActiveDataTable);
+                string ascii = new AsciiDataSetConverter().Convert(Engine.Instance.ActiveDataTable);
                 // Passing true keeps the text on the clipboard after the application exits.
                 Clipboard.SetDataObject(ascii, true);
             }

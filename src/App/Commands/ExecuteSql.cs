@@ -197,29 +197,18 @@ namespace SqlBuddy.App.Commands
             Assert.Precondition(_source != null,
                                 "Cannot Execute InspectObject when I don't know what session to use");
 
-            string errors = "";
-
             // A blank or whitespace-only selection is reported and not parsed.
             if (_name.Trim().Length == 0)
             {
-                errors = "Nothing to inspect!";
-                ShowErrors(errors);
+                ShowErrors("Nothing to inspect!");
                 return;
             }
             DatabaseObject obj = DatabaseObject.Parse(_name, _source.DataDictionary);
 
             if (obj.Children.Count == 0)
             {
-                errors = "No details found for " + _name + " in " + _source.ServerName;
-                ShowErrors(errors);
+                ShowErrors("No details found for " + _name + " in " + _source.ServerName);
                 return;
-            }
-
-            // text is built but never used; the form gets the name, type and children directly.
-            string text = "-- " + obj.ChildTypeName + " --\n\n";
-            foreach (string child in obj.Children)
-            {
-                text += "\n" + child;
             }
 
             var f = new InspectionForm();

@@ -80,8 +80,7 @@ namespace SqlBuddy.App.Commands
 				DialogResult res = MessageBox.Show("Do you wish to save current file before loading another?", "Question?", MessageBoxButtons.YesNoCancel);
 				if (res == DialogResult.Yes)
 				{
-					SaveStatmentToFile cmd = new SaveStatmentToFile();
-					cmd.Run();
+					new SaveStatmentToFile().Run();
 					proceed = true;
 				}
 				else if (res == DialogResult.Cancel)

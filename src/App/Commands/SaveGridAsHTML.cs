@@ -28,9 +28,7 @@ namespace SqlBuddy.App.Commands
 				// The writer is closed even if conversion throws.
 				using (StreamWriter writer = new StreamWriter(fileName))
 				{
-					HtmlDataSetConverter conv = new HtmlDataSetConverter();
-
-					writer.Write(conv.Convert(Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable));
+					writer.Write(new HtmlDataSetConverter().Convert(Engine.Instance.ActiveSession.ActiveStatement.LastResults.ActiveDataTable));
 				}
 			}
 		}

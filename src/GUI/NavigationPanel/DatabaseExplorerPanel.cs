@@ -688,13 +688,11 @@ namespace SqlBuddy.GUI.NavigationPanel
 			if(tv.SelectedNode.Tag is Table || tv.SelectedNode.Tag is View)
 			{
 				// Opens the table or view in its database with 50 as the third argument.
-				OpenTable cmd = new OpenTable(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text, 50);
-				cmd.Run();			
+				new OpenTable(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text, 50).Run();
 			}
 			else if(tv.SelectedNode.Parent.Text == "Procedures")
 			{
-				OpenSP cmd = new OpenSP(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text);
-				cmd.Run();
+				new OpenSP(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text).Run();
 			}
 		}
 

@@ -522,15 +522,14 @@ namespace SqlBuddy.GUI.Selector
 		private void itemList_MouseHover(object sender, System.EventArgs e)
 		{
 			int index = -1;
-		    System.Windows.Forms.ToolTip tool = _tool;
 			
 			if (index > -1)
 			{
-				tool.SetToolTip(itemList, ((HelperListItem) _myList.GetItems()[index]).Annotation);
+				_tool.SetToolTip(itemList, ((HelperListItem) _myList.GetItems()[index]).Annotation);
 			}
 			else
 			{
-				tool.SetToolTip(itemList, "");
+				_tool.SetToolTip(itemList, "");
 			}
 		}
 

@@ -59,10 +59,9 @@ namespace SqlBuddy.GUI.SessionUI
 			{
 				if (scoper.CategoriesInScope.Contains(ImmediateScoper.SqlObjectCategories.ObjectChildren))
 				{
-					string query = scoper.LastWord;
 					// Trims the dot that made the scoper choose ObjectChildren, so "Orders." gives
 					// "Orders".
-					string objectname = query.Trim('.');
+					string objectname = scoper.LastWord.Trim('.');
 					DatabaseObject o = DatabaseObject.Parse(objectname,dictionary);
 					if (o.Children != null)
 					{
@@ -148,10 +147,8 @@ namespace SqlBuddy.GUI.SessionUI
 			p.AddList(selectables,"Tables/Views");
 			p.AddList(HelperList.Build(dictionary.StoredProcedures,"Sprocs",5),"Sprocs");
 
-			FunctionCollection systemfunctions = _catalogue.Functions;
-			
 			HelperList functionList = new HelperList();
-			foreach(Function f in systemfunctions)
+			foreach(Function f in _catalogue.Functions)
 			{
 				functionList.Add(new HelperListItem(f.Name,f.Name,"",7));
 			}
