@@ -135,7 +135,7 @@ namespace SqlBuddy.App.Commands
                 {
                     gui = new SqlBuddy.GUI.NavigationPanel.RestoreDatabaseForm();
                     gui.Cancelled += new EventHandler(Cancel);
-                    gui.Ok += new EventHandler(CheckUserInputAndCreate);
+                    gui.Ok += new EventHandler(CheckUserInputAndRestore);
                     gui.DestDatabase = destDatabase;
                     gui.ForceRestore = forceRestore;
                     gui.RestoreFile = fileToRestore;
@@ -144,7 +144,7 @@ namespace SqlBuddy.App.Commands
                 }
             }
 
-            private void CheckUserInputAndCreate(object o, System.EventArgs e)
+            private void CheckUserInputAndRestore(object o, System.EventArgs e)
             {
                 gui.DoHide();
                 Restore();
@@ -549,9 +549,9 @@ namespace SqlBuddy.App.Commands
                     {
                         // Only the table named TableName is transferred. All CopyAll flags are off
                         // so nothing else goes with it.
-                        SQLDMO.Table tempTable = (SQLDMO.Table) _database.Tables.Item(TableName, null);
+                        SQLDMO.Table table = (SQLDMO.Table) _database.Tables.Item(TableName, null);
                         Transfer2Class trans = new Transfer2Class();
-                        trans.AddObjectByName(tempTable.Name, tempTable.TypeOf, tempTable.Owner);
+                        trans.AddObjectByName(table.Name, table.TypeOf, table.Owner);
                         trans.CopyAllDefaults = false;
                         trans.CopyAllObjects = false;
                         trans.CopyAllRules = false;
@@ -630,15 +630,15 @@ namespace SqlBuddy.App.Commands
 
         public class ScriptSproc : Command
         {
-            private SqlBuddy.App.DatabaseShema.StoredProcedure _table;
+            private SqlBuddy.App.DatabaseShema.StoredProcedure _procedure;
             private SqlBuddy.App.DatabaseShema.DbScriptType _scriptType;
 
 
             #region Command Members
 
-            public ScriptSproc(SqlBuddy.App.DatabaseShema.StoredProcedure table, DbScriptType type)
+            public ScriptSproc(SqlBuddy.App.DatabaseShema.StoredProcedure procedure, DbScriptType type)
             {
-                _table = table;
+                _procedure = procedure;
                 _scriptType = type;
             }
 
@@ -652,7 +652,7 @@ namespace SqlBuddy.App.Commands
                 ISchemaScripter scripter = Engine.Instance.ActiveSession.Database.SchemaScripter;
                 NewSession createSessionCommand = new NewSession(Engine.Instance.ActiveSession);
                 createSessionCommand.Run();
-                createSessionCommand.SessionBuilt.ActiveStatement.Sql = scripter.ScriptObject(_table, _scriptType);
+                createSessionCommand.SessionBuilt.ActiveStatement.Sql = scripter.ScriptObject(_procedure, _scriptType);
             }
 
 
@@ -696,7 +696,7 @@ namespace SqlBuddy.App.Commands
         public class GenerateScript : Command
         {
             public DatabaseServices.ObjectType objectType;
-            public string tableName;
+            public string objectName;
             public DatabaseServices.ScriptType scriptTypeToGen;
             private SQLDMO.Database _database;
             public bool _scriptToFile;
@@ -719,7 +719,7 @@ namespace SqlBuddy.App.Commands
 
             public GenerateScript(DatabaseServices.ScriptType typeOfScript, DatabaseServices.ObjectType objectToGen, string objectName, string databaseName, bool scritpToFile)
             {
-                tableName = objectName;
+                this.objectName = objectName;
                 objectType = objectToGen;
                 scriptTypeToGen = typeOfScript;
                 if (Engine.Instance.ActiveSession != null) _database = Engine.Instance.ActiveSession.GetDatabase(databaseName);
@@ -734,16 +734,16 @@ namespace SqlBuddy.App.Commands
                     string scriptContent = "";
                     if (objectType == DatabaseServices.ObjectType.Table)
                     {
-                        SQLDMO.Table tempTable = (SQLDMO.Table) _database.Tables.Item(tableName, null);
+                        SQLDMO.Table table = (SQLDMO.Table) _database.Tables.Item(objectName, null);
                         switch (scriptTypeToGen)
                         {
                             case DatabaseServices.ScriptType.CREATE:
                                 // No file is given to Script; the returned text is what gets shown or
                                 // saved here.
-                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                scriptContent = table.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                 break;
                             case DatabaseServices.ScriptType.DROP:
-                                scriptContent = tempTable.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                scriptContent = table.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, "", SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                 break;
                         }
                     }
@@ -753,17 +753,17 @@ namespace SqlBuddy.App.Commands
                         // generate a new procedure from the columns of the table with this name.
                         if (scriptTypeToGen != DatabaseServices.ScriptType.INSERT && scriptTypeToGen != DatabaseServices.ScriptType.UPDATE)
                         {
-                            SQLDMO.StoredProcedure tempSp = (SQLDMO.StoredProcedure) _database.StoredProcedures.Item(tableName, null);
+                            SQLDMO.StoredProcedure procedure = (SQLDMO.StoredProcedure) _database.StoredProcedures.Item(objectName, null);
                             switch (scriptTypeToGen)
                             {
                                 case DatabaseServices.ScriptType.CREATE:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    scriptContent = procedure.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                     break;
                                 case DatabaseServices.ScriptType.DROP:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    scriptContent = procedure.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Drop, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                     break;
                                 case DatabaseServices.ScriptType.ALTER:
-                                    scriptContent = tempSp.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
+                                    scriptContent = procedure.Script(SQLDMO.SQLDMO_SCRIPT_TYPE.SQLDMOScript_Default, null, SQLDMO.SQLDMO_SCRIPT2_TYPE.SQLDMOScript2_Default);
                                     // Only the first "CREATE", the procedure's own, becomes "ALTER";
                                     // one inside the procedure body stays.
                                     scriptContent = new System.Text.RegularExpressions.Regex("CREATE").Replace(scriptContent, "ALTER", 1);
@@ -772,7 +772,7 @@ namespace SqlBuddy.App.Commands
                         }
                         else
                         {
-                            SQLDMO.Table sourceTable = (SQLDMO.Table) _database.Tables.Item(tableName, null);
+                            SQLDMO.Table sourceTable = (SQLDMO.Table) _database.Tables.Item(objectName, null);
                             SQLDMO.Columns cols = sourceTable.Columns;
                             System.Text.StringBuilder strSpScript = new System.Text.StringBuilder();
                             System.Text.StringBuilder strSpInititator = new System.Text.StringBuilder();
@@ -781,12 +781,12 @@ namespace SqlBuddy.App.Commands
 
                             // The procedure name is the table name and the enum name joined, e.g.
                             // table Orders with INSERT gives "CREATE PROCEDURE Orders_INSERT".
-                            strSpScript.AppendFormat("CREATE PROCEDURE {0}_{1}", tableName, scriptTypeToGen);
+                            strSpScript.AppendFormat("CREATE PROCEDURE {0}_{1}", objectName, scriptTypeToGen);
                             strSpScript.Append(System.Environment.NewLine);
                             switch (scriptTypeToGen)
                             {
                                 case DatabaseServices.ScriptType.INSERT:
-                                    strPart1.AppendFormat("INSERT INTO [{0}] (", tableName);
+                                    strPart1.AppendFormat("INSERT INTO [{0}] (", objectName);
                                     strPart1.Append(System.Environment.NewLine);
                                     strPart2.Append("VALUES (");
                                     strPart2.Append(System.Environment.NewLine);
@@ -794,7 +794,7 @@ namespace SqlBuddy.App.Commands
                                 case DatabaseServices.ScriptType.UPDATE:
                                     // The UPDATE body sets every column of the row whose primary
                                     // key columns (collected in strPart2) equal their parameters.
-                                    strPart1.AppendFormat("UPDATE [{0}]", tableName);
+                                    strPart1.AppendFormat("UPDATE [{0}]", objectName);
                                     strPart1.Append(System.Environment.NewLine);
                                     strPart1.Append("SET");
                                     strPart1.Append(System.Environment.NewLine);
@@ -867,7 +867,7 @@ namespace SqlBuddy.App.Commands
                     // aimed at DatabaseName, never both.
                     if (_scriptToFile)
                     {
-                        SaveScript(tableName + ".sql", scriptContent);
+                        SaveScript(objectName + ".sql", scriptContent);
                     }
                     else
                     {
@@ -920,14 +920,14 @@ namespace SqlBuddy.App.Commands
 
         public class OpenTable : Command
         {
-            private int percentToOpen;
+            private int rowsToOpen;
             public string TableName;
             public string DatabaseName;
 
-            public OpenTable(string tableName, string databaseName, int percent)
+            public OpenTable(string tableName, string databaseName, int rows)
             {
                 Assert.Precondition((databaseName != "") && (databaseName != null), "Database name must not be '' or null");
-                percentToOpen = percent;
+                rowsToOpen = rows;
                 TableName = tableName;
                 DatabaseName = databaseName; 
             }
@@ -945,9 +945,8 @@ namespace SqlBuddy.App.Commands
                     if (createdSession != null)
                     {
                         createdSession.DatabaseName = DatabaseName;
-                        // "top N" here is a row count, not a percent; the table name is
-                        // bracket-quoted with "]" doubled.
-                        createdSession.ActiveStatement.Sql = "select top " + percentToOpen + " * from [" + (TableName ?? "").Replace("]", "]]") + "]";
+                        // The table name is bracket-quoted with "]" doubled.
+                        createdSession.ActiveStatement.Sql = "select top " + rowsToOpen + " * from [" + (TableName ?? "").Replace("]", "]]") + "]";
                         // ClearSaveTag is called so this generated query isn't treated as unsaved
                         // user text.
                         createdSession.ActiveStatement.ClearSaveTag();
