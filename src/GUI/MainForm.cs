@@ -41,7 +41,7 @@ namespace SqlBuddy.GUI
 		private System.Windows.Forms.ImageList imageListIcons;
 
 		// Tool bar and its container
-		private CommandBar		_menuBar;
+		private CommandBar		_toolBar;
 		private ReBar			_rebar;
 
 		// Window manager for pads and documents
@@ -54,8 +54,8 @@ namespace SqlBuddy.GUI
 		private DockingManager	_dockingManager;
 		private Content			_dbExplorerContent;
 
-		// for left side of the pad - reference the left Content
-		private Hashtable		_leftContent = new Hashtable();
+		// per dock State, the first pad window placed on that side
+		private Hashtable		_contentByPosition = new Hashtable();
 
 		// Main menu control
 		private Crownwood.Magic.Menus.MenuControl _mainMenuControl = null;
@@ -92,7 +92,7 @@ namespace SqlBuddy.GUI
 			// Tell the menuBar about the MDI container
 			_mainMenuControl.MdiContainer = this;
 			
-			// do this last because it uses the toolbar and menu CommandBar objects
+			// do this last because it uses the toolbar and the main menu
 			Engine.Instance.OnEngineChanged		+= new NotificationHandler(RefreshReBar);
 			Engine.Instance.OnSessionSwitched	+= new NotificationHandler(RefreshReBar);
 			// Nothing has fired yet, so one explicit refresh brings the toolbar and menu in line
@@ -225,29 +225,29 @@ namespace SqlBuddy.GUI
 			Images.Init(this.pictureBoxIcons);
 
 			// tool bar
-			_menuBar = new CommandBar( CommandBarStyle.ToolBar );
+			_toolBar = new CommandBar( CommandBarStyle.ToolBar );
 			
 			_rebar = new ReBar();
 
-			_menuBar.Items.Add( new CommandBarItem(Images.Open, "Open Session", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(Images.OpenFavourite, "Open Default Session", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(Images.New, "New Session", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Open, "Open Session", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.OpenFavourite, "Open Default Session", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.New, "New Session", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
 
-			_menuBar.Items.Add( new CommandBarItem(Images.OpenDocument, "Load Statement From File", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(Images.Save, "Save Statement to File", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.OpenDocument, "Load Statement From File", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Save, "Save Statement to File", new System.EventHandler(this.HandleToolbarEvent)) );
 
-			_menuBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
-			_menuBar.Items.Add( new CommandBarItem(Images.Back, "Back", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(Images.Forward, "Next", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Back, "Back", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Forward, "Next", new System.EventHandler(this.HandleToolbarEvent)) );
 
-			_menuBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
-			_menuBar.Items.Add( new CommandBarItem(Images.Execute, "Execute Statement", new System.EventHandler(this.HandleToolbarEvent)) );
-			_menuBar.Items.Add( new CommandBarItem(Images.StopExecution, "Stop Execution", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(CommandBarItemStyle.Separator) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Execute, "Execute Statement", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.StopExecution, "Stop Execution", new System.EventHandler(this.HandleToolbarEvent)) );
 
-			_menuBar.Items.Add( new CommandBarItem(Images.Search, "Inspect Selected", new System.EventHandler(this.HandleToolbarEvent)) );
+			_toolBar.Items.Add( new CommandBarItem(Images.Search, "Inspect Selected", new System.EventHandler(this.HandleToolbarEvent)) );
 			_rebar.Controls.Add( panelDbCombo );	// the database combo sits in the tool bar's row, right of its buttons
-			_rebar.Bands.Add( _menuBar	);
+			_rebar.Bands.Add( _toolBar	);
 			this.Controls.Add( _rebar );
 		}
 		
@@ -296,7 +296,7 @@ namespace SqlBuddy.GUI
 		{
 			// Only the first item whose text matches is changed. A name that matches no item
 			// changes nothing and raises no error.
-			foreach( CommandBarItem item in _menuBar.Items )
+			foreach( CommandBarItem item in _toolBar.Items )
 			{
 				if( item.Text == name )
 				{
@@ -414,7 +414,7 @@ namespace SqlBuddy.GUI
 		/// <summary>
 		/// A method to set whether the back button is enabled or not
 		/// </summary>
-		/// <param name="isEnabled">Sets buttonBack.Enabled to true/false</param>
+		/// <param name="isEnabled">Sets the Back button's Enabled to true/false</param>
 		public void SetBackButtonState( bool isEnabled )
 		{
 			EnableToolbarItem( "Back", isEnabled );
@@ -422,7 +422,7 @@ namespace SqlBuddy.GUI
 		/// <summary>
 		/// A method to set whether the next button is enabled or not
 		/// </summary>
-		/// <param name="isEnabled">Sets buttonNext.Enabled to true/false</param>
+		/// <param name="isEnabled">Sets the Next button's Enabled to true/false</param>
 		public void SetNextButtonState( bool isEnabled )
 		{
 			EnableToolbarItem( "Next", isEnabled );
@@ -430,7 +430,7 @@ namespace SqlBuddy.GUI
 		/// <summary>
 		/// A method to set whether all the session-raleavent buttons on the re bar are enabled or not.
 		/// </summary>
-		/// <param name="isEnabled">sets New, Save File and Open File to eaniebled or not.</param>
+		/// <param name="isEnabled">sets New Statement, Inspect Selected, Load and Save to enabled or not.</param>
 		public void SetSessionRelevantControlState( bool isEnabled )
 		{
 			EnableToolbarItem( "New Statement", isEnabled );
@@ -441,15 +441,15 @@ namespace SqlBuddy.GUI
 		/// <summary>
 		/// A method to set whether the open default session button is enabled or not
 		/// </summary>
-		/// <param name="isEnabled">Sets oded.Enabled to true/false</param>
+		/// <param name="isEnabled">Sets the Open Default Session button's Enabled to true/false</param>
 		public void SetOpenDefaultSessionButtonState( bool isEnabled )
 		{
 			EnableToolbarItem( "Open Default Session", isEnabled );			
 		}
 		/// <summary>
-		/// A Method to sete whether the open default session button is enabled or not
+		/// A Method to set whether the new session button is enabled or not
 		/// </summary>
-		/// <param name="isEnabled">Sets NewSessionWindow menu item to enabled or not.</param>
+		/// <param name="isEnabled">Sets the New Session button to enabled or not.</param>
 		public void SetNewSessionWindowButtonState( bool isEnabled )
 		{
 			EnableToolbarItem( "New Session", isEnabled );
@@ -622,19 +622,19 @@ namespace SqlBuddy.GUI
 		private void PositionPad(Content c, State where)
 		{
 
-			// _leftContent holds, per dock State, the first pad window placed on that side. When
+			// _contentByPosition holds, per dock State, the first pad window placed on that side. When
 			// there is none yet, or it has been hidden, the new content opens a fresh docked
 			// window and becomes the new reference.
-			if( _leftContent[where] == null || !((Content)_leftContent[where]).Visible )
+			if( _contentByPosition[where] == null || !((Content)_contentByPosition[where]).Visible )
 			{
-				// add the first window on the left
+				// add the first window on that side
 				_dockingManager.AddContentWithState(c, where);
-				_leftContent[where] = c;
+				_contentByPosition[where] = c;
 			}
 			else 
 			{
-				// subsequent times we add them to Window second on the left
-				_dockingManager.AddContentToWindowContent(c, ((Content)_leftContent[where]).ParentWindowContent);
+				// subsequent times we add them to that side's window
+				_dockingManager.AddContentToWindowContent(c, ((Content)_contentByPosition[where]).ParentWindowContent);
 				// Later pads join the referenced window as extra tabs and are brought to the
 				// front.
 				c.BringToFront();

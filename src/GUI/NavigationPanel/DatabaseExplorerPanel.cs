@@ -150,7 +150,7 @@ namespace SqlBuddy.GUI.NavigationPanel
 			treeView1.Nodes.Add(serverNode);
 			IList dbObjs = Engine.Instance.ActiveSession.Database.Schema.Catalogues;
 
-			TreeNode dbNode, dbChildNode1, dbChildNode2, dbChildNode3, dbChildNode4, dbChildNode5;
+			TreeNode dbNode, tablesNode, viewsNode, proceduresNode, systemFunctionsNode, userFunctionsNode;
 			foreach(Catalogue db in dbObjs)
 			{
 				// System databases are shown only while "Show Sys Objects" is checked.
@@ -174,21 +174,21 @@ namespace SqlBuddy.GUI.NavigationPanel
 					dbNode.Tag = db;
 					// Each folder gets a "..." placeholder so the tree draws an expand box; the
 					// real children replace it in HandleExpandNode.
-					dbChildNode1 = new TreeNode("Tables", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
-					dbChildNode1.Nodes.Add("...");
-					dbNode.Nodes.Add(dbChildNode1);
-					dbChildNode2 = new TreeNode("Views", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
-					dbChildNode2.Nodes.Add("...");
-					dbNode.Nodes.Add(dbChildNode2);
-					dbChildNode3 = new TreeNode("Procedures", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
-					dbChildNode3.Nodes.Add("...");
-					dbNode.Nodes.Add(dbChildNode3);
-					dbChildNode4 = new TreeNode("System Functions", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
-					dbChildNode4.Nodes.Add("...");
-					dbNode.Nodes.Add(dbChildNode4);
-					dbChildNode5 = new TreeNode("User Functions", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
-					dbChildNode5.Nodes.Add("...");
-					dbNode.Nodes.Add(dbChildNode5);
+					tablesNode = new TreeNode("Tables", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
+					tablesNode.Nodes.Add("...");
+					dbNode.Nodes.Add(tablesNode);
+					viewsNode = new TreeNode("Views", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
+					viewsNode.Nodes.Add("...");
+					dbNode.Nodes.Add(viewsNode);
+					proceduresNode = new TreeNode("Procedures", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
+					proceduresNode.Nodes.Add("...");
+					dbNode.Nodes.Add(proceduresNode);
+					systemFunctionsNode = new TreeNode("System Functions", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
+					systemFunctionsNode.Nodes.Add("...");
+					dbNode.Nodes.Add(systemFunctionsNode);
+					userFunctionsNode = new TreeNode("User Functions", fileServices.IndexOf("folder"), fileServices.IndexOf("folder"));
+					userFunctionsNode.Nodes.Add("...");
+					dbNode.Nodes.Add(userFunctionsNode);
 
 					treeView1.Nodes[0].Nodes.Add(dbNode);
 				}
@@ -687,7 +687,7 @@ namespace SqlBuddy.GUI.NavigationPanel
 
 			if(tv.SelectedNode.Tag is Table || tv.SelectedNode.Tag is View)
 			{
-				// Opens the table or view in its database with 50 as the third argument.
+				// Opens the first 50 rows of the table or view in its database.
 				new OpenTable(tv.SelectedNode.Text, tv.SelectedNode.Parent.Parent.Text, 50).Run();
 			}
 			else if(tv.SelectedNode.Parent.Text == "Procedures")

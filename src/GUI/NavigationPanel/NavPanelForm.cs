@@ -18,18 +18,18 @@ namespace SqlBuddy.GUI.NavigationPanel
 		public NavPanelForm()
 		{
 			InitializeComponent();
-			InitialiseOutputBar();
+			InitialiseOutlookBar();
 		}
 
-		public void InitialiseOutputBar()
+		public void InitialiseOutlookBar()
 		{
-			ListView lv1 = new ListView();
-			lv1.Items.Add("Hello");
+			ListView notes = new ListView();
+			notes.Items.Add("Hello");
 			// Constructing the explorer subscribes it to session switches and loads the tree at
 			// once, so services and the engine must already be set up.
 			_dbExplorerPanel = new DatabaseExplorerPanel();
 
-			outlookBar1.AddHeader("1 Notes", lv1);
+			outlookBar1.AddHeader("1 Notes", notes);
 			outlookBar1.AddHeader("2 History Ring");
 			outlookBar1.AddHeader("3 Database Explorer", _dbExplorerPanel);
 			outlookBar1.AddHeader("4 Sql Suggestions");
