@@ -83,15 +83,14 @@ namespace SqlBuddy.App
 
 		/// <summary>
 		/// The session must be in the list before it is made active, because the ActiveSession
-		/// setter rejects unknown sessions. Ids start at 1 and are never reused: the first session
-		/// gets 0 + 1 = 1, the next gets 2.
+		/// setter rejects unknown sessions. Ids start at 1 and are never reused.
 		/// </summary>
 		private Session AddSession(Session session)
 		{
 			_sessions.Add(session);
 
 			ActiveSession = session;
-			ActiveSession.SessionId = (_nextSessionId++) + 1;
+			ActiveSession.SessionId = ++_nextSessionId;
 			
 			_activeSession.OnHistoryChanged += new NotificationHandler(AnnounceEngineChanged);
 			_activeSession.OnDatabaseChanged += new NotificationHandler(AnnounceEngineChanged);

@@ -12,18 +12,18 @@ namespace SqlBuddy.App
 	/// </summary>
 	public class FileServices : Service
 	{
-		private Hashtable _iconCache;
+		private Hashtable _iconIndexes;
 		private ImageList _iconList;
 
 		public FileServices()
 		{
-			_iconCache = new Hashtable();
+			_iconIndexes = new Hashtable();
 			_iconList = new ImageList();
 		}
 
 		public Image GetIcon(string key)
 		{
-			if (_iconCache[key] == null)
+			if (_iconIndexes[key] == null)
 			{
 				string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "icons", key + ".ico");
 
@@ -41,7 +41,7 @@ namespace SqlBuddy.App
 
 				// The count before adding equals the new image's position; e.g. the third key gets
 				// index 2.
-				_iconCache.Add (key, _iconCache.Count);
+				_iconIndexes.Add (key, _iconIndexes.Count);
 				_iconList.Images.Add(icon);
 			}
 
@@ -61,9 +61,9 @@ namespace SqlBuddy.App
 		/// </summary>
 		public int IndexOf(string key)
 		{
-			if (_iconCache[key] != null)
+			if (_iconIndexes[key] != null)
 			{
-				return (int)_iconCache[key];
+				return (int)_iconIndexes[key];
 			}
 			else
 			{

@@ -15,11 +15,11 @@ namespace SqlBuddy.GUI
 	/// </summary>
 	public class ColumnSelectBox : System.Windows.Forms.Form
 	{
-		private TreeView properties;
+		private TreeView columnList;
 		public ColumnSelectBox()
 		{
 			InitializeComponent();
-			properties.DoubleClick += new EventHandler(OnListDoubleClick);
+			columnList.DoubleClick += new EventHandler(OnListDoubleClick);
 		}
 
 		/// <summary>
@@ -27,11 +27,11 @@ namespace SqlBuddy.GUI
 		/// </summary>
 		public void Update(string tableName, string prefix, StringCollection columnsList)
 		{
-			properties.Nodes.Clear();
+			columnList.Nodes.Clear();
 
 			foreach (string s in columnsList)
 			{
-				properties.Nodes.Add(s);
+				columnList.Nodes.Add(s);
 			}
 		}
 
@@ -42,32 +42,32 @@ namespace SqlBuddy.GUI
 
 			// SelectedNode can be null when the double-click lands off a node; then nothing is
 			// inserted.
-			TreeNode node1 = properties.SelectedNode;
-			if (node1 == null)
+			TreeNode node = columnList.SelectedNode;
+			if (node == null)
 				return;
 
-			compIntellisenseAdd(node1,session);
+			compIntellisenseAdd(node,session);
 		}
 
 
 		private void InitializeComponent()
 		{
-			this.properties = new System.Windows.Forms.TreeView();
+			this.columnList = new System.Windows.Forms.TreeView();
 			this.SuspendLayout();
 			// 
-			// properties
+			// columnList
 			// 
-			this.properties.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.properties.ImageIndex = -1;
-			this.properties.Name = "properties";
-			this.properties.SelectedImageIndex = -1;
-			this.properties.Size = new System.Drawing.Size(114, 199);
+			this.columnList.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.columnList.ImageIndex = -1;
+			this.columnList.Name = "columnList";
+			this.columnList.SelectedImageIndex = -1;
+			this.columnList.Size = new System.Drawing.Size(114, 199);
 			// 
 			// ColumnSelectBox
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(114, 199);
-			this.Controls.Add(this.properties);
+			this.Controls.Add(this.columnList);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
 			this.Name = "ColumnSelectBox";
 			this.ResumeLayout(false);

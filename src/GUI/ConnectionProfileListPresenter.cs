@@ -87,9 +87,9 @@ namespace SqlBuddy.App.Presenters
 		}
 
 		/// <summary>
-		/// Runs a command on the selected profile (none selected: nothing happens), then refreshes the list.
+		/// Runs the command, if there is one, then refreshes the list.
 		/// </summary>
-		private void RunOnSelected(Command command)
+		private void RunAndRefresh(Command command)
 		{
 			if (command != null)
 			{
@@ -120,12 +120,12 @@ namespace SqlBuddy.App.Presenters
 
 		private void New(object sender, EventArgs e)
 		{
-			RunOnSelected(new EditConnectionProfile(_profiles, new ConnectionProfile()));
+			RunAndRefresh(new EditConnectionProfile(_profiles, new ConnectionProfile()));
 		}
 
 		private void Edit(object sender, EventArgs e)
 		{
-			RunOnSelected(Selected == null ? null : new EditConnectionProfile(_profiles, Selected));
+			RunAndRefresh(Selected == null ? null : new EditConnectionProfile(_profiles, Selected));
 		}
 
 		/// <summary>
@@ -144,7 +144,7 @@ namespace SqlBuddy.App.Presenters
 				new SetDefaultProfileName("", _profiles).Run();
 				AppStorage.SaveSettings(Engine.Instance.AppSettings);
 			}
-			RunOnSelected(p != null && _profiles.FindProfile(p.Name) == null && _profiles.StartingConnectionName == p.Name ? new SetStartupProfileName("", _profiles) : null);
+			RunAndRefresh(p != null && _profiles.FindProfile(p.Name) == null && _profiles.StartingConnectionName == p.Name ? new SetStartupProfileName("", _profiles) : null);
 		}
 
 		/// <summary>
@@ -152,13 +152,13 @@ namespace SqlBuddy.App.Presenters
 		/// </summary>
 		private void SetDefault(object sender, EventArgs e)
 		{
-			RunOnSelected(Selected == null ? null : new SetDefaultProfileName(Selected.Name, _profiles));
+			RunAndRefresh(Selected == null ? null : new SetDefaultProfileName(Selected.Name, _profiles));
 			AppStorage.SaveSettings(Engine.Instance.AppSettings);
 		}
 
 		private void SetStartup(object sender, EventArgs e)
 		{
-			RunOnSelected(Selected == null ? null : new SetStartupProfileName(Selected.Name, _profiles));
+			RunAndRefresh(Selected == null ? null : new SetStartupProfileName(Selected.Name, _profiles));
 		}
 
 		private void Close(object sender, EventArgs e)

@@ -181,7 +181,7 @@ namespace SqlBuddy.Tests
 			Type("select album.");
 			_w.ContextMenu.MenuItems[0].PerformClick();
 			ColumnSelectBox box = Open<ColumnSelectBox>();
-			TreeView list = Field<TreeView>(box, "properties");
+			TreeView list = Field<TreeView>(box, "columnList");
 			MethodInfo doubleClick = box.GetType().GetMethod("OnListDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
 			// A double-click off the items inserts nothing.
 			list.SelectedNode = null;

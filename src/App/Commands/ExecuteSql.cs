@@ -85,7 +85,7 @@ namespace SqlBuddy.App.Commands
 
     public class CustomParamExecuteSqlStrategy : ExecuteSqlStrategy
     {
-        private Statement _run;
+        private Statement _runningStatement;
         private UserParamSubstitutor _subber;
         private bool _parseOnly;
 
@@ -118,9 +118,9 @@ namespace SqlBuddy.App.Commands
             if (_session.State != Session.SessionState.Running)
             {
                 // The run reads the text on its own thread, so the original goes back when it completes.
-                _run = _session.ActiveStatement;
+                _runningStatement = _session.ActiveStatement;
                 _subber = subber;
-                _run.CompletedExecution += new NotificationHandler(RestoreOriginalSql);
+                _runningStatement.CompletedExecution += new NotificationHandler(RestoreOriginalSql);
                 _session.ExecuteCurrent();
             }
             else
@@ -133,7 +133,7 @@ namespace SqlBuddy.App.Commands
 
         private void RestoreOriginalSql()
         {
-            _run.Sql = _subber.OriginalSql;
+            _runningStatement.Sql = _subber.OriginalSql;
         }
     }
 

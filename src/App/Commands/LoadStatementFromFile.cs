@@ -29,7 +29,7 @@ namespace SqlBuddy.App.Commands
 				// without asking for a file.
 				if (PromptAndSaveThenContinue() )
 				{
-					_fileToLoad = GetfileToLoadFromUser();
+					_fileToLoad = GetFileToLoadFromUser();
 					// An empty string means the user cancelled the dialog; nothing is loaded.
 					if (_fileToLoad != "")
 					{
@@ -99,7 +99,7 @@ namespace SqlBuddy.App.Commands
 			}
 		}
 
-		private string GetfileToLoadFromUser()
+		private string GetFileToLoadFromUser()
 		{
 			OpenFileDialog dlg = new OpenFileDialog();
 			dlg.InitialDirectory = Engine.Instance.AppSettings.LastStatementSaveLoadFolder;

@@ -30,8 +30,8 @@ namespace SqlBuddy.GUI.Selector
 		private void RegisterForSelectorWindowEvents()
 		{
 			_selector.UserRequestedDismiss += new NotificationHandler(DismissSelector);
-			_selector.UserRequestedNextList += new NotificationHandler(NextItem);
-			_selector.UserRequestedPreviousList += new NotificationHandler(PreviousItem);
+			_selector.UserRequestedNextList += new NotificationHandler(NextList);
+			_selector.UserRequestedPreviousList += new NotificationHandler(PreviousList);
 			_selector.UserMadeFinalSelection += new NotificationHandler(AnnounceFinalSelection);
 			_selector.UserPressedKey += new KeyPressHandler(AnnounceKeyPress);
             _selector.UserPressedBackSpace += new NotificationHandler(AnnounceBackSpace);
@@ -62,7 +62,7 @@ namespace SqlBuddy.GUI.Selector
 		/// <summary>
 		/// Wraps forward: with three lists, index 2 goes back to 0.
 		/// </summary>
-		private void NextItem()
+		private void NextList()
 		{
 			if (_currentListToShow < _lists.Count - 1)
 			{
@@ -80,7 +80,7 @@ namespace SqlBuddy.GUI.Selector
 		/// Wraps backward: index 0 goes to Count - 1. With no lists that is -1, and UseList then
 		/// skips it.
 		/// </summary>
-		private void PreviousItem()
+		private void PreviousList()
 		{
 			if (_currentListToShow >= 1)
 			{
@@ -172,20 +172,20 @@ namespace SqlBuddy.GUI.Selector
 			get
 			{
 				ArrayList list = SelectedItems;
-				string stuff = "";
+				string text = "";
 
 				foreach (string item in list)
 				{
-					stuff += item;
+					text += item;
 					// The separator is skipped for any item equal to the last one, so "a","b","a"
 					// gives "ab, a". With no selection the result is empty.
 					if (item != (string) list[list.Count - 1])
 					{
-						stuff += ", ";
+						text += ", ";
 					}
 				}
 				
-				return stuff;
+				return text;
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace SqlBuddy.GUI.SessionUI
 		{
 			inScope.Clear();
 			string lastWord = LastWord.Trim().ToUpper();
-			string lastWordEval = LastKeyword.ToUpper();
+			string lastKeyword = LastKeyword.ToUpper();
 
 			if (lastWord.EndsWith("."))
 			{
@@ -31,7 +31,7 @@ namespace SqlBuddy.GUI.SessionUI
 				return;
 			}
 		
-			if (lastWordEval == "WHERE" || lastWordEval == "BY" || lastWordEval == "SELECT")
+			if (lastKeyword == "WHERE" || lastKeyword == "BY" || lastKeyword == "SELECT")
 			{
 				inScope.Add(SqlObjectCategories.Columns);
 				inScope.Add(SqlObjectCategories.SysFunctions);
@@ -39,19 +39,19 @@ namespace SqlBuddy.GUI.SessionUI
 				return;
 			}
 			
-			if (lastWordEval == "EXEC")
+			if (lastKeyword == "EXEC")
 			{
 				inScope.Add(SqlObjectCategories.Sprocs);
 				return;
 			}
 
-			if (lastWordEval == "USE")
+			if (lastKeyword == "USE")
 			{
 				inScope.Add(SqlObjectCategories.Databases);
 				return;
 			}
 			
-			if (lastWordEval == "SET")
+			if (lastKeyword == "SET")
 			{
 				inScope.Add(SqlObjectCategories.Columns);
 				inScope.Add(SqlObjectCategories.SetOptions);
@@ -59,20 +59,20 @@ namespace SqlBuddy.GUI.SessionUI
 				return;
 			}
 
-			if (lastWordEval == "FROM" || lastWordEval=="UPDATE" || lastWordEval == "INTO")
+			if (lastKeyword == "FROM" || lastKeyword=="UPDATE" || lastKeyword == "INTO")
 			{
 				inScope.Add(SqlObjectCategories.Selectables);
 				return;
 			}
 
-			if (lastWordEval == "JOIN")
+			if (lastKeyword == "JOIN")
 			{
 				inScope.Add(SqlObjectCategories.Columns);
 				inScope.Add(SqlObjectCategories.Selectables);
 				return;
 			}
 
-			if (lastWordEval == "ON")
+			if (lastKeyword == "ON")
 			{
 				inScope.Add(SqlObjectCategories.Columns);
 				inScope.Add(SqlObjectCategories.Selectables);

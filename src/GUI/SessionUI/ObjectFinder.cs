@@ -12,20 +12,20 @@ namespace SqlBuddy.GUI.SessionUI
 		/// </summary>
 		public static string[] Find(string sql,string[] objectNames)
 		{
-			string patternMe="";
+			string pattern="";
 
 			for (int i=0;i<objectNames.Length;i++)
 			{
-				patternMe+= Regex.Escape(objectNames[i]);
+				pattern+= Regex.Escape(objectNames[i]);
 				if (i!=objectNames.Length-1)
 				{
-					patternMe+="|";
+					pattern+="|";
 				}
 			}
 
 			// An empty names array gives an empty pattern, which matches at every position and
 			// returns a single empty string.
-			MatchCollection matches = Regex.Matches(sql,patternMe);
+			MatchCollection matches = Regex.Matches(sql,pattern);
 			ArrayList al = new ArrayList();
 			
 			foreach (Match m in matches)

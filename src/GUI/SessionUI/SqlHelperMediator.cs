@@ -156,19 +156,19 @@ namespace SqlBuddy.GUI.SessionUI
 		/// Find out where on the editor is the caret, so that we can place the 
 		/// helper exactly.
 		/// </summary>
-		/// <param name="_control"></param>
+		/// <param name="control"></param>
 		/// <returns></returns>
-		private static Point GetCaretPosition(TextAreaControl _control)
+		private static Point GetCaretPosition(TextAreaControl control)
 		{
-			Point virtualCaret = _control.Document.OffsetToView(_control.Document.Caret.Offset);
+			Point virtualCaret = control.Document.OffsetToView(control.Document.Caret.Offset);
 				
 			Point realCaret = new Point(
-				_control.TextAreaPainter.GetVirtualPos(
-				_control.Document.GetLineSegmentForOffset(_control.Document.Caret.Offset),
+				control.TextAreaPainter.GetVirtualPos(
+				control.Document.GetLineSegmentForOffset(control.Document.Caret.Offset),
 				virtualCaret.X),
-				(int)((1 + virtualCaret.Y) * _control.TextAreaPainter.FontHeight) - _control.TextAreaPainter.ScreenVirtualTop);
+				(int)((1 + virtualCaret.Y) * control.TextAreaPainter.FontHeight) - control.TextAreaPainter.ScreenVirtualTop);
 
-			return _control.TextAreaPainter.PointToScreen(realCaret);
+			return control.TextAreaPainter.PointToScreen(realCaret);
 		}
 	}
 }
