@@ -21,8 +21,8 @@ using MySqlConnector;
 
 static class Program
 {
-	public static string MyHost = "127.0.0.1";
-	public static int MyPort = 3306;
+	public static string MySqlHost = "127.0.0.1";
+	public static int MySqlPort = 3306;
 
 	static void Main(string[] args)
 	{
@@ -32,14 +32,14 @@ static class Program
 			switch (args[i])
 			{
 				case "--port": port = int.Parse(args[i + 1]); break;
-				case "--mysql-host": MyHost = args[i + 1]; break;
-				case "--mysql-port": MyPort = int.Parse(args[i + 1]); break;
+				case "--mysql-host": MySqlHost = args[i + 1]; break;
+				case "--mysql-port": MySqlPort = int.Parse(args[i + 1]); break;
 				default: Console.Error.WriteLine("unknown option " + args[i]); return;
 			}
 		}
 		var listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Console.WriteLine($"SQL Server stand-in on 127.0.0.1:{port}, MariaDB at {MyHost}:{MyPort}");
+		Console.WriteLine($"SQL Server stand-in on 127.0.0.1:{port}, MariaDB at {MySqlHost}:{MySqlPort}");
 		while (true)
 		{
 			TcpClient client = listener.AcceptTcpClient();
@@ -222,7 +222,7 @@ class Session
 {
 	readonly TcpClient client;
 	readonly NetworkStream ns;
-	MemoryStream o = new MemoryStream();
+	MemoryStream output = new MemoryStream();
 	byte packetId;
 	MySqlConnection my;
 	string loginDb;
@@ -292,7 +292,7 @@ class Session
 	/// <summary>Sends the buffered tokens in packets of 4096 bytes; the last one marked end-of-message when end is true.</summary>
 	void Pump(bool end)
 	{
-		byte[] d = o.ToArray();
+		byte[] d = output.ToArray();
 		int off = 0;
 		while (d.Length - off > PacketData || (end && off <= d.Length))
 		{
@@ -303,15 +303,15 @@ class Session
 			off += n;
 			if (last) break;
 		}
-		o = new MemoryStream();
-		o.Write(d, off, d.Length - off);
+		output = new MemoryStream();
+		output.Write(d, off, d.Length - off);
 	}
 
-	void B(int v) => o.WriteByte((byte)v);
+	void B(int v) => output.WriteByte((byte)v);
 	void U16(int v) { B(v); B(v >> 8); }
 	void I32(long v) { for (int i = 0; i < 32; i += 8) B((int)(v >> i)); }
 	void I64(long v) { for (int i = 0; i < 64; i += 8) B((int)(v >> i)); }
-	void Raw(byte[] b) => o.Write(b);
+	void Raw(byte[] b) => output.Write(b);
 	void BVar(string s) { s ??= ""; if (s.Length > 255) s = s.Substring(0, 255); B(s.Length); Raw(Encoding.Unicode.GetBytes(s)); }
 	void Done(int token, int status, int cmd, long count) { B(token); U16(status); U16(cmd); I64(count); }
 	void EnvDb(string now, string before) { B(0xE3); U16(3 + 2 * (now.Length + before.Length)); B(1); BVar(now); BVar(before); }
@@ -346,7 +346,7 @@ class Session
 		{
 			my = new MySqlConnection(new MySqlConnectionStringBuilder
 			{
-				Server = Program.MyHost, Port = (uint)Program.MyPort, UserID = user, Password = Field(44, true),
+				Server = Program.MySqlHost, Port = (uint)Program.MySqlPort, UserID = user, Password = Field(44, true),
 				AllowUserVariables = true, ConvertZeroDateTime = true, Pooling = false, DefaultCommandTimeout = 0
 			}.ConnectionString);
 			my.InfoMessage += (s, e) => { lock (infos) infos.AddRange(e.Errors); };

@@ -14,7 +14,7 @@ namespace SqlBuddy.Tests
 	{
 		protected UiTest()
 		{
-			TestSupport.Main();
+			TestSupport.MainWindow();
 		}
 
 		public void Dispose()
@@ -28,7 +28,7 @@ namespace SqlBuddy.Tests
 	/// </summary>
 	public static class TestSupport
 	{
-		public const string Server = "Data Source=127.0.0.1;User ID=sqlbuddy;Password=sqlbuddy";
+		public const string ConnectionString = "Data Source=127.0.0.1;User ID=sqlbuddy;Password=sqlbuddy";
 		static readonly ArrayList answers = new ArrayList();
 
 		static TestSupport()
@@ -46,7 +46,7 @@ namespace SqlBuddy.Tests
 		/// <summary>
 		/// The main window, made anew when there is none or a test closed it.
 		/// </summary>
-		public static MainForm Main()
+		public static MainForm MainWindow()
 		{
 			if (MainForm.Instance == null || MainForm.Instance.IsDisposed)
 				new MainForm().Show();
@@ -58,7 +58,7 @@ namespace SqlBuddy.Tests
 		/// </summary>
 		public static void Sql(string db, params string[] sql)
 		{
-			using (SqlConnection c = new SqlConnection(Server))
+			using (SqlConnection c = new SqlConnection(ConnectionString))
 			{
 				c.Open();
 				string[] use = db == null ? new string[0] : new[] { "CREATE DATABASE IF NOT EXISTS " + db, "USE " + db };
@@ -83,7 +83,7 @@ namespace SqlBuddy.Tests
 		/// </summary>
 		public static Session LogIn(string db)
 		{
-			Main();
+			MainWindow();
 			TryLogin login = new TryLogin(Profile("", db));
 			login.Run();
 			Assert.True(login.CompletedOk);
