@@ -1,4 +1,4 @@
-// The delegate and the schema's View are used by files that import namespaces which
-// declare the same names; these aliases settle which one the program means.
+// The delegate is declared in SqlBuddy.GUI.Selector and used throughout; the schema's View
+// would otherwise clash with System.Windows.Forms.View.
 global using NotificationHandler = SqlBuddy.GUI.Selector.NotificationHandler;
 global using View = SqlBuddy.App.DatabaseShema.View;

@@ -69,7 +69,8 @@ namespace SqlBuddy.App
 		}
 
 		/// <summary>
-		/// The column names of a table or view of the current database; none when there is no such object.
+		/// The column names of a table or view of the current database, or a procedure's parameter names;
+		/// none when there is no such object.
 		/// </summary>
 		public ICollection GetColumnsFor(string table)
 		{

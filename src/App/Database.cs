@@ -7,7 +7,7 @@ namespace SqlBuddy.App
 {
 	/// <summary>
 	/// A session's connection to SQL Server, opened from the connection string Login builds.
-	/// Commands run with no time-out: a user stops a long statement with "Stop Execution".
+	/// Statements run with no time-out: a user stops a long statement with "Stop Execution".
 	/// </summary>
 	public class Database
 	{

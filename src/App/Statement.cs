@@ -71,7 +71,7 @@ namespace SqlBuddy.App
 			{
 				DataSet filled = new DataSet();
 				SqlDataAdapter adapter = new SqlDataAdapter(cmd);
-				// Filled on a pool thread while this one waits, because Mono can't abort (Stop
+				// Filled on a thread of its own while this one waits, because Mono can't abort (Stop
 				// Execution) a thread that is blocked reading from the server.
 				try
 				{

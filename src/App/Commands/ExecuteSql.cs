@@ -174,7 +174,7 @@ namespace SqlBuddy.App.Commands
         public InspectObject(Session source)
         {
             // This checks the active session, not the source argument; a null source still fails
-            // at the next line.
+            // below, where its statement is read.
             Assert.Precondition(Engine.Instance.ActiveSession != null, "Cannot inspect when source is null!");
 
             _source = source;

@@ -7,7 +7,7 @@ namespace SqlBuddy.App.DatabaseShema
 
 	/// <summary>
 	/// Typed list of columns built on CollectionBase; it keeps insertion order and allows
-	/// duplicates and nulls.
+	/// duplicates.
 	/// </summary>
 	public class ColumnCollection : CollectionBase
 	{

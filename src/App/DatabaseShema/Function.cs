@@ -17,8 +17,8 @@ namespace SqlBuddy.App.DatabaseShema
 				if (parameters == null)
 				{
 					parameters = new ArrayList();
-					// Needs a catalogue context; a Function made with the empty constructor has
-					// none to load from.
+					// Needs the catalogue context that the builder sets; without one there is
+					// nothing to load from.
 					_context._myBuilder.Stuff(this,parameters);
 				}
 				return (FunctionParam[])parameters.ToArray(typeof(FunctionParam));

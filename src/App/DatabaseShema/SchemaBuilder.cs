@@ -40,7 +40,7 @@ namespace SqlBuddy.App.DatabaseShema
 
 		/// <summary>
 		/// Kept as a separate method because user functions share the FunctionCollection type with
-		/// Stuff for all functions.
+		/// Stuff for the built-in functions.
 		/// </summary>
 		public virtual void StuffUserFunctions(Catalogue c, FunctionCollection functions)
 		{}

@@ -5,7 +5,7 @@ namespace SqlBuddy.App.DatabaseShema
 {
 	/// <summary>
 	/// Typed list of stored procedures built on CollectionBase; it keeps insertion order and allows
-	/// duplicates and nulls.
+	/// duplicates.
 	/// </summary>
 	public class StoredProcedureCollection : CollectionBase
 	{

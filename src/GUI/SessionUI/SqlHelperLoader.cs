@@ -159,7 +159,7 @@ namespace SqlBuddy.GUI.SessionUI
 		}
 
 		/// <summary>
-		/// Tables and views get different item codes: 3 for tables, 4 for views.
+		/// Tables and views get different image indexes: 3 for tables, 4 for views.
 		/// </summary>
 		private HelperListItem[] GetSelectables()
 		{
