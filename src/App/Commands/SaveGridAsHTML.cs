@@ -47,7 +47,7 @@ namespace SqlBuddy.App.Commands
 			dlg.InitialDirectory = @"c:\";
 			dlg.RestoreDirectory = true;
 			dlg.AddExtension = true;
-			dlg.Filter = "XML Files (*.html)|*.html| All Files (*.*)|*.*";
+			dlg.Filter = "HTML Files (*.html)|*.html| All Files (*.*)|*.*";
 			dlg.FileName = "myresults.html";
 
 			DialogResult result = dlg.ShowDialog();
