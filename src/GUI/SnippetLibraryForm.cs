@@ -145,7 +145,8 @@ namespace SqlBuddy.GUI
 				return;
 			}
 			string text = ((MenuItem)sender).Text;
-			Command command = text == "Check Out" ? new CheckOutFile(SelectedFile) : text == "Check In" ? (Command)new CheckInFile(SelectedFile) : new GetLatest(SelectedFile);
+			string item = "$/" + Path.GetFileName(SelectedFile);
+			Command command = text == "Check Out" ? new CheckOutFile(item) : text == "Check In" ? (Command)new CheckInFile(item) : new GetLatest(item);
 			try
 			{
 				command.Run();

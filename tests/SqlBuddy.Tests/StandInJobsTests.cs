@@ -1,3 +1,5 @@
+using Crownwood.Magic.Menus;
+using SqlBuddy.GUI.Menus;
 using SqlBuddy.GUI.NavigationPanel;
 
 namespace SqlBuddy.Tests
@@ -59,27 +61,41 @@ namespace SqlBuddy.Tests
 		}
 
 		[Fact]
-		public void CheckOutCheckInAndGetLatestMoveTheFileBetweenSourceSafeAndTheLocalFolder()
+		public void SourceControlMenuAndFilesPadActOnTheSourceSafeItemOfTheStatementsFile()
 		{
-			string vss = Path.Combine(Temp, "vss"), item = Path.Combine(vss, "Rook", "App.config");
-			string local = Path.Combine(Temp, "drives", "c", "temp", "App.config");
-			Directory.CreateDirectory(Path.GetDirectoryName(item));
+			string vss = Path.Combine(Temp, "vss"), work = Path.Combine(Temp, "work"), item = Path.Combine(vss, "garden.sql");
+			string local = Path.Combine(Temp, "drives", "c", "temp", "garden.sql");
+			Directory.CreateDirectory(vss);
+			Directory.CreateDirectory(work);
 			File.WriteAllText(Path.Combine(vss, "srcsafe.ini"), "");
 			File.WriteAllText(Path.Combine(vss, "users.txt"), "tester\n");
 			File.WriteAllText(item, "v1");
+			File.WriteAllText(Path.Combine(work, "garden.sql"), "SELECT 1");
 			File.Delete(item + ".checkout");
 			File.Delete(local);
 			Engine.Instance.AppSettings.SOURCECONTROLTYPE = "Source Safe";
 			Engine.Instance.AppSettings.SSINIFILE = Path.Combine(vss, "srcsafe.ini");
 			Engine.Instance.AppSettings.SOURCECONTROLLOGIN = "tester";
+			Engine.Instance.AppSettings.SnippetLibraryDefaultPath = work;
+			LogIn(Db);
+			new LoadStatementFromFile(Path.Combine(work, "garden.sql")).Run();
+			MenuControl menu = new MenuControl();
+			MenuBuilder.FillMainManu(menu);
+			// A failing command says so in a message box; close it and let the file checks fail.
+			WhenMessage(f => f.Close());
 
-			new CheckOutFile("$/Rook/App.config").Run();
+			Cmd(menu.MenuCommands, "Check Out").PerformClick();
 			Assert.Equal("v1", File.ReadAllText(local));
 			File.WriteAllText(local, "v2");
-			new CheckInFile("$/Rook/App.config").Run();
+			// The Files pad's list, on its own: the docked pad keeps the folder it was first shown with.
+			SnippetLibraryForm pad = new SnippetLibraryForm();
+			pad.CreateControl();
+			ListView files = Find<ListView>(pad);
+			files.Items[0].Selected = true;
+			files.ContextMenu.MenuItems[2].PerformClick();
 			Assert.Equal("v2", File.ReadAllText(item));
 			File.WriteAllText(item, "v3");
-			new GetLatest("$/Rook/App.config").Run();
+			Cmd(menu.MenuCommands, "Get Latest").PerformClick();
 			Assert.Equal("v3", File.ReadAllText(local));
 		}
 

@@ -547,7 +547,7 @@ namespace SqlBuddy.GUI.Menus
 
 		private static string ActiveSourceFile()
 		{
-			return Engine.Instance.ActiveStatement == null ? "" : Engine.Instance.ActiveStatement.SourceFile;
+			return Engine.Instance.ActiveStatement == null ? "" : "$/" + System.IO.Path.GetFileName(Engine.Instance.ActiveStatement.SourceFile);
 		}
 
 		#endregion
