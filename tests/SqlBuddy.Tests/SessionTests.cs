@@ -125,9 +125,11 @@ namespace SqlBuddy.Tests
 		public void EditedRowsAreSubmittedToTheServer()
 		{
 			Execute("select id, title from album");
-			_s.ActiveStatement.LastResults.Data.Tables[0].Rows[0]["title"] = "Edited";
+			// A click on the second row's title moves the shown grid, never one of an earlier showing.
+			((DataGrid)Results.TabPages[0].Controls[0]).CurrentCell = new DataGridCell(1, 1);
+			_s.ActiveStatement.LastResults.Data.Tables[0].Rows[1]["title"] = "Edited";
 			Wait(() => _s.ActiveStatement.LastResults.Data.Tables[0].GetChanges() == null);
-			Execute("select title from album where id = 1");
+			Execute("select title from album where id = 2");
 			Assert.Equal("Edited", _s.ActiveStatement.LastResults.Data.Tables[0].Rows[0][0]);
 		}
 

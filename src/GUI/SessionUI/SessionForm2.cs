@@ -233,6 +233,8 @@ namespace SqlBuddy.GUI.SessionUI
 				{
 					shown.RowChanged -= new DataRowChangeEventHandler(TableRowChanged);
 					shown.RowDeleted -= new DataRowChangeEventHandler(TableRowChanged);
+					// A disposed grid still bound to the table would follow its position and throw.
+					((DataGrid)old.Controls[0]).DataSource = null;
 					old.Dispose();
 				}
 			}
